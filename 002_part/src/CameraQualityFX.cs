@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CameraQualityFX : MonoBehaviour
+{
+	// disable the camera glow effect if the setting is set to "fastest"
+	public virtual void Start()
+	{
+		// Only FASTEST turns glow off; other modes leave the GlowEffect as it is.
+		if (CustomizationMgr.Inst.renderMode == CustomizationMgr.RenderMode.FASTEST)
+			((Behaviour) GetComponent(typeof(GlowEffect))).enabled = false;
+	}
+	
+	public virtual void Main() {}
+}
