@@ -277,7 +277,7 @@ public class Disc : MonoBehaviour
 	private void TryStrike()
 	{
 		mStrikeResult = Opponent.TryStrike(sim.direction, mCharge);
-		if (mStrikeResult != Gladiator.StrikeResult.Missed)
+		if (mStrikeResult != Gladiator.StrikeResult.Ignored)
 		{
 			mHasStruckPlayer = true;
 		}

@@ -62,7 +62,7 @@ public class LocalGladiatorInput : MonoBehaviour
 		// The sign of z is forced to the gladiator's side, so a drag backward and a drag forward
 		// give the same throwing angle.
 		return Mathf.Rad2Deg * Mathf.Atan2(
-			(mGladiator.side == Gladiator.Side.Forward ? 1 : -1) * Mathf.Abs(d.z),
+			(mGladiator.side == DDGame.Side.Forward ? 1 : -1) * Mathf.Abs(d.z),
 			d.x
 		);
 	}

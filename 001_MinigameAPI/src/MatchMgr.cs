@@ -242,7 +242,7 @@ public class MatchMgr : MonoBehaviour
 		yield return null; //let one-time frame rigs and such all be processed after construction
 
 		//if in simple mode for local player, lock them to only exist along the X-axis
-		if (CustomizationMgr.Inst.controls == CustomizationMgr.Controls.Simple) {
+		if (CustomizationMgr.Inst.controls == CustomizationMgr.ControlMode.Simple) {
 			Local.gladiator.LockZ();
 			if ((DDGame.Inst.IsSinglePlayer && (DDGame.Inst.RemoteActor != DDGame.Actor.Rinzler)) || DDGame.Inst.IsMultiPlayer) {
 				Remote.gladiator.LockZ();
@@ -270,7 +270,7 @@ public class MatchMgr : MonoBehaviour
 
 		GameObject localInput;
 		//which input-spectrum forward/reverse nature is a super stretching exercise!!!
-		if (CustomizationMgr.Inst.controls == CustomizationMgr.Controls.Simple) {
+		if (CustomizationMgr.Inst.controls == CustomizationMgr.ControlMode.Simple) {
 			localInput = CreateAndParent(simpleInputPrefab, Local.gladiator.Root);
 		} else {
 			localInput = CreateAndParent(expertInputPrefab, Local.gladiator.Root);

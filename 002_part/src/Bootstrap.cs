@@ -12,8 +12,8 @@ public class Bootstrap : MonoBehaviour
 
     public LoadingUI loadingPrefab;
 
-    public DDGame.Actor opponent = DDGame.Actor.Trulan;
-    public DDGame.Transition transition = DDGame.Transition.FromLeft;
+    public DDGame.Actor opponent = DDGame.Actor.Male;
+    public DDGame.Transition transition = DDGame.Transition.None;
 
     /// <summary>
     /// Waits one frame so other objects' Awake and Start have run before a scene load or a match

@@ -8,7 +8,7 @@ public class CameraQualityFX : MonoBehaviour
 	public virtual void Start()
 	{
 		// Only FASTEST turns glow off; other modes leave the GlowEffect as it is.
-		if (CustomizationMgr.Inst.renderMode == CustomizationMgr.RenderMode.FASTEST)
+		if (CustomizationMgr.Inst.renderMode == CustomizationMgr.RenderMode.Normal)
 			((Behaviour) GetComponent(typeof(GlowEffect))).enabled = false;
 	}
 	

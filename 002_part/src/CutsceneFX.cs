@@ -98,7 +98,7 @@ public class CutsceneFX : MonoBehaviour
 		}
 		// The final-match banner shows when there is no game instance, or in single player against
 		// GLADIATOR_4.
-		if ((!(bool)DDGame.Inst || DDGame.Inst.IsSinglePlayer && DDGame.Inst.RemoteActor == DDGame.Actor.GLADIATOR_4))
+		if ((!(bool)DDGame.Inst || DDGame.Inst.IsSinglePlayer && DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler))
 		{
 			StartCoroutine(DoFinalMatchUI());
 		}
@@ -113,10 +113,10 @@ public class CutsceneFX : MonoBehaviour
 		}
 		else
 		{
-			GladiatorAssets forwardAssets = DDGame.Inst.AssetsFor(DDGame.Inst.forwardActor);
+			var forwardAssets = DDGame.Inst.AssetsFor(DDGame.Inst.forwardActor);
 			rig = (GameObject)UnityEngine.Object.Instantiate(forwardAssets.AssetAsGameObject, forwardRoot.position, forwardRoot.rotation);
 			rig.transform.parent = forwardRoot;
-			GladiatorAssets reverseAssets = DDGame.Inst.AssetsFor(DDGame.Inst.reverseActor);
+			var reverseAssets = DDGame.Inst.AssetsFor(DDGame.Inst.reverseActor);
 			go = (GameObject)UnityEngine.Object.Instantiate(reverseAssets.AssetAsGameObject, reverseRoot.position, reverseRoot.rotation);
 			go.transform.parent = reverseRoot;
 		}

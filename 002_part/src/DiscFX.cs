@@ -25,9 +25,9 @@ public class DiscFX : MonoBehaviour {
     var type = disc.Owner.InUsePowerUp;
     if(type == PowerUp.Type.SuperShot)
       Attach(disc,superShotPrefab);
-    else if(type == PowerUp.Type.Accel)
+    else if(type == PowerUp.Type.AccelShot)
       Attach(disc,accelShotPrefab);
-    else if(type == PowerUp.Type.Homing)
+    else if(type == PowerUp.Type.HomingDisc)
       Attach(disc,homingShotPrefab);
     else
       Detach();

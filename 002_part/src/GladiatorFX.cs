@@ -191,7 +191,7 @@ public class GladiatorFX : MonoBehaviour {
 			}
 		} else {
 		isStrafing = chargeFx ||
-			(gladiator.direction == Gladiator.Direction.Auto);
+			(gladiator.direction == Gladiator.Direction.None);
 		if (isStrafing) {
 			// The angle from facing to velocity, wrapped to 0 to 360, picks two neighbouring
 			// clips. For example, 45 degrees splits the run weight evenly between forward and

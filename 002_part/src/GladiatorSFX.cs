@@ -66,7 +66,7 @@ public class GladiatorSFX : MonoBehaviour
     public virtual void OnGladiatorStunned(Gladiator g)
     {
         // Trulan gets the stunned set and every other actor gets the female set.
-        if (g.Actor == DDGame.Actor.Trulan)
+        if (g.Actor == DDGame.Actor.Male)
         {
             mSource.PlayOneShot(RandomClip(stunned));
         }
@@ -78,8 +78,8 @@ public class GladiatorSFX : MonoBehaviour
         // Crowd cheer depends on the power-up the stunned gladiator has in use.
         switch (g.InUsePowerUp)
         {
-            case PowerUp.Type.Accelerator:
-            case PowerUp.Type.Destroyer:
+            case PowerUp.Type.AccelShot:
+            case PowerUp.Type.SuperShot:
             case PowerUp.Type.HomingDisc:
                 mSource.PlayOneShot(RandomClip(hitWithPowerUpCrowdCheer));
                 break;
@@ -92,7 +92,7 @@ public class GladiatorSFX : MonoBehaviour
 
     public virtual void OnGladiatorSmacked(Gladiator g)
     {
-        if (g.Actor == DDGame.Actor.Trulan)
+        if (g.Actor == DDGame.Actor.Male)
         {
             mSource.PlayOneShot(RandomClip(smacked));
         }
@@ -112,11 +112,11 @@ public class GladiatorSFX : MonoBehaviour
         // The throw sound follows the power-up on deck when thrown.
         switch (g.OnDeckPowerUp)
         {
-            case PowerUp.Type.Accelerator:
+            case PowerUp.Type.AccelShot:
                 mSource.PlayOneShot(RandomClip(throwAccelShot));
                 break;
 
-            case PowerUp.Type.Destroyer:
+            case PowerUp.Type.SuperShot:
                 mSource.PlayOneShot(RandomClip(throwDeadlyShot));
                 break;
 

@@ -195,7 +195,7 @@ public class HudUI : MonoBehaviour
 	/// </summary>
 	public virtual void OnPowerUp(Gladiator g, PowerUp.Type p)
 	{ 
-		if (p == PowerUp.Type.Score)
+		if (p == PowerUp.Type.GainScore)
 		{
 			if (g == player) 
 			{ 
@@ -208,7 +208,7 @@ public class HudUI : MonoBehaviour
 				opponentPowerUpTimer = durationNonThrowPowerUps;
 			}
 		}
-		else if (p == PowerUp.Type.Energy)
+		else if (p == PowerUp.Type.GainHealth)
 		{
 			if (g == player) 
 			{ 
@@ -264,25 +264,25 @@ public class HudUI : MonoBehaviour
 			}
 			switch (displayedType)
 			{
-				case PowerUp.Type.Score:
+				case PowerUp.Type.GainScore:
 				{
 					txtField.ShowLocalizedText("GainScore");
 					icon.image = powerUpIconScoreBonus;
 					break;
 				}
-				case PowerUp.Type.Energy:
+				case PowerUp.Type.GainHealth:
 				{
 					txtField.ShowLocalizedText("GainHealth");
 					icon.image = powerUpIconEnergyGain;
 					break;
 				}
-				case PowerUp.Type.SpeedShot:
+				case PowerUp.Type.AccelShot:
 				{
 					txtField.ShowLocalizedText("AccelShot");
 					icon.image = powerUpIconQuickShot;
 					break;
 				}
-				case PowerUp.Type.PowerShot:
+				case PowerUp.Type.SuperShot:
 				{
 					txtField.ShowLocalizedText("SuperShot");
 					icon.image = powerUpIconDeadlyShot;

@@ -48,7 +48,7 @@ public class LocalScorekeeper : MonoBehaviour
 
         // An Accelerator swaps in its own range, a Destroyer doubles the normal damage, and each
         // gives the opponent bonus points.
-        if (active == PowerUp.Type.Accelerator)
+        if (active == PowerUp.Type.AccelShot)
         {
             damage = Mathf.Lerp(
                 MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.accelMinDischarge,
@@ -57,7 +57,7 @@ public class LocalScorekeeper : MonoBehaviour
 
             opponent.ScorePoints(MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.accelShotScoreGain);
         }
-        else if (active == PowerUp.Type.Destroyer)
+        else if (active == PowerUp.Type.SuperShot)
         {
             damage *= 2;
 
@@ -119,21 +119,21 @@ public class LocalScorekeeper : MonoBehaviour
 
         switch (p.type)
         {
-            case PowerUp.Type.Increment:
+            case PowerUp.Type.GainScore:
                 score = MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.powerupGainScorePoints;
                 break;
 
-            case PowerUp.Type.Health:
+            case PowerUp.Type.GainHealth:
                 score = MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.powerupGainHealthScorePoints;
                 // Health also restores 0.10 energy to this gladiator.
                 gladiator.GainEnergy(.10f);
                 break;
 
-            case PowerUp.Type.Accelerator:
+            case PowerUp.Type.AccelShot:
                 score = MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.powerUpAccelShotDuration;
                 break;
 
-            case PowerUp.Type.Destroyer:
+            case PowerUp.Type.SuperShot:
                 score = MatchMgr.Inst.Spawner.LocalSpawner.serverConstants.powerUpSuperShotDuration;
                 break;
 

@@ -282,11 +282,11 @@ public class MainMenuFX : MonoBehaviour
 	{
 		int id;
 		if(CustomizationMgr.Inst.isBlackGuard) {
-			id = (int) DDGame.Actor.Antagonist;
+			id = (int) DDGame.Actor.BlackGuard;
 		} else if(CustomizationMgr.Inst.IsFemale) {
-			id = (int) DDGame.Actor.Heroin;
+			id = (int) DDGame.Actor.Female;
 		} else {
-			id = (int) DDGame.Actor.Hero;
+			id = (int) DDGame.Actor.Male;
 		} 
 		
 		AssetResource resource = DDGame.Inst.AssetsFor((DDGame.Actor) id);

@@ -184,11 +184,11 @@ public class MainMenuUI
 					ChangeGui("genderColor");
 				}else if(aux3 == "Btn_MouseBG")
 				{
-					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Mouse);
+					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Simple);
 					CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_HOW_TO_PLAY);
 					ChangeGui("instructions");
 				}else if(aux3 == "Btn_KeyboardBG"){
-					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Keyboard);
+					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Expert);
 					CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_HOW_TO_PLAY);
 					ChangeGui("instructions");
 				}
@@ -249,7 +249,7 @@ public class MainMenuUI
 
 			}else if (guiName == "otherUser") {
 				// The match wait starts only once the room has been joined.
-				while (CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.inRoom){
+				while (CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InPublicLobby){
 						yield return null;
 					}
 				while(gui.name == "otherUser")
@@ -260,7 +260,7 @@ public class MainMenuUI
 				    // prompt was answered.
 				    while(!CyteraMgr.Inst.HasMatch){
 					
-					if(CyteraMgr.Inst.CurrentStateId == CyteraMgr.State.onMainLobby){
+					if(CyteraMgr.Inst.CurrentStateId == CyteraMgr.State.InMainLobby){
 						ChangeGui("mode");
 						break;
 					}
@@ -336,7 +336,7 @@ public class MainMenuUI
 		DestroyGui();
 		StopAllCoroutines();
 		CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_PRACTICE);
-		DDGame.Inst.StartSinglePlayerMatch(DDGame.Actor.Opponent2, DDGame.Transition.ToMatch);
+		DDGame.Inst.StartSinglePlayerMatch(DDGame.Actor.Sentry, DDGame.Transition.Intro);
 		menuFX.WalkIntoTheLight();
 	}
 	

@@ -26,10 +26,10 @@ public class OpponentUI
 	/// Opponent3 and button 3 gives Opponent1.
 	/// </summary>
 	DDGame.Actor[] opponentIndexToActor = new DDGame.Actor[]{
-		DDGame.Actor.Opponent3,
-		DDGame.Actor.Opponent2,
-		DDGame.Actor.Opponent1,
-		DDGame.Actor.Opponent5
+		DDGame.Actor.BlackGuard,
+		DDGame.Actor.Sentry,
+		DDGame.Actor.Male,
+		DDGame.Actor.Rinzler
 	};
 	
 	

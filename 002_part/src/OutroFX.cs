@@ -47,7 +47,7 @@ public class OutroFX : MonoBehaviour
 			// A key press or click skips straight back to the menu.
 			if(Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButtonDown(0)) {
 				if(DDGame.Inst) {
-					DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.PostGame);
+					DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 				}
 			}
 		}
@@ -116,7 +116,7 @@ public class OutroFX : MonoBehaviour
 			ComputeFadeTexture(1f);
 		}
 		
-		if(DDGame.Inst) DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.PostGame);
+		if(DDGame.Inst) DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 	}
 	
 	public void AttachDiscTo(GameObject @object)

@@ -99,7 +99,7 @@ public class PauseUI : MonoBehaviour
 		if(flag)
 		{
 			CyteraMgr.Inst.Track(CyteraMgr.Inst.PUBLIC_GAME_EXIT_TO_MAIN_MENU);
-			DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Main);
+			DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 		}
 	}
 

@@ -43,16 +43,16 @@ public class PublicLobbyUI : MonoBehaviour
 		
 		// Unless the 2A cutscene state is already reached, wait for state 2, trigger it, then wait
 		// for 2A before showing the local name.
-		if(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.STATE_CUTSCENE_PUBLIC_2A)
+		if(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InPublicLobby)
 		{
-			while(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.STATE_CUTSCENE_PUBLIC_2)
+			while(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InMainLobby)
 			{
 				yield return null;
 			}
 			
 			CyteraMgr.Inst.PlayNow();
 			
-			while(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.STATE_CUTSCENE_PUBLIC_2A)
+			while(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InPublicLobby)
 			{
 				yield return null;
 			}

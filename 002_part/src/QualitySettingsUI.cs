@@ -35,7 +35,7 @@ public class QualitySettingsUI : MonoBehaviour
 		
 		// The stored render mode is parsed as an index into frameSteps, so it must be a whole
 		// number within the array.
-		int currRenderMode = int.Parse(CustomizationMgr.Inst.CurrentRenderMode);
+		int currRenderMode = CustomizationMgr.Inst.CurrentRenderMode;
 		targetTime = frameSteps[currRenderMode];
 	}
 
@@ -83,7 +83,7 @@ public class QualitySettingsUI : MonoBehaviour
 		else if(type == "HD")
 		{
 			targetTime = frameSteps[1];
-			CustomizationMgr.Inst.QualitySettings(CustomizationMgr.RenderMode.High);
+			CustomizationMgr.Inst.QualitySettings(CustomizationMgr.RenderMode.HD);
 		}
 	}
 	

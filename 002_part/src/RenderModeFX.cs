@@ -9,7 +9,7 @@ using UnityEngine;
 [Serializable]
 public class RenderModeFX : MonoBehaviour
 {
-    public CustomizationMgr.RenderMode restrictTo = CustomizationMgr.RenderMode.Low;
+    public CustomizationMgr.RenderMode restrictTo = CustomizationMgr.RenderMode.Normal;
 
     public virtual void Awake()
     {

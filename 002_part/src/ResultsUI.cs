@@ -87,7 +87,7 @@ public class ResultsUI : MonoBehaviour
 
 			if(anim.Clicked("Btn_MainMenu"))
 			{
-				DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Main);
+				DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 				yield break;
 			}
 			else if(anim.Clicked("Btn_Continue"))
@@ -117,7 +117,7 @@ public class ResultsUI : MonoBehaviour
 			else
 				DDGame.Inst.RestartMatch(); 
 		else
-			DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Local);
+			DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Lobby);
 	}
 
 	public string ScoreShow()

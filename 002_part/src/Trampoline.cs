@@ -17,7 +17,7 @@ public class Trampoline : MonoBehaviour
 
         if (DDGame.Inst.mode == DDGame.Mode.SinglePlayer)
         {
-            DDGame.Inst.LoadSinglePlayerMatch(DDGame.Inst.forwardActor, DDGame.Transition.FromLeft);
+            DDGame.Inst.LoadSinglePlayerMatch(DDGame.Inst.forwardActor, DDGame.Transition.None);
         }
     }
 }

@@ -69,35 +69,35 @@ public class WASDInput : MonoBehaviour
         {
             if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))     // up left
             {
-                return Gladiator.Direction.ForwardLeft;
+                return Gladiator.Direction.NorthWest;
             }
             if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))     // up right
             {
-                return Gladiator.Direction.RightForward;
+                return Gladiator.Direction.NorthEast;
             }
 
-            return Gladiator.Direction.Forward;
+            return Gladiator.Direction.North;
         }
         else if (Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.S))    // down
         {
             if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))     // down left
             {
-                return Gladiator.Direction.LeftBackward;
+                return Gladiator.Direction.SouthWest;
             }
             if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))     // down right
             {
-                return Gladiator.Direction.BackwardRight;
+                return Gladiator.Direction.SouthEast;
             }
 
-            return Gladiator.Direction.Backward;
+            return Gladiator.Direction.South;
         }
         else if (Input.GetKey(KeyCode.LeftArrow) || Input.GetKey(KeyCode.A))    // left
         {
-            return Gladiator.Direction.Left;
+            return Gladiator.Direction.West;
         }
         else if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D))    // right
         {
-            return Gladiator.Direction.Right;
+            return Gladiator.Direction.East;
         }
 
         return Gladiator.Direction.None;
