@@ -244,6 +244,7 @@ namespace UnityEngine
 			Time.Advance(dt);
 			Input.BeginFrame();
 			StartPass();
+			GuiPasses(new List<(int, Vector2)>(Input.frameEvents));
 			while (Time.mFixedTime + Time.mFixed <= Time.mTime)
 			{
 				Time.mFixedTime += Time.mFixed;
@@ -265,7 +266,7 @@ namespace UnityEngine
 						if (!c.destroyed)
 							try { c.EngineTick(); } catch (Exception e) { LogException(e); }
 			Pass("LateUpdate");
-			GuiPasses();
+			GuiPasses(new List<(int, Vector2)> { (GUI.Repaint, new Vector2()) });
 			for (int n = 0; n < 10 && destroyQueue.Exists(d => d.Item2 <= Time.mTime); n++)
 			{
 				var due = destroyQueue.FindAll(d => d.Item2 <= Time.mTime);
@@ -280,11 +281,10 @@ namespace UnityEngine
 			}
 		}
 
-		// OnGUI once per input event of the frame (front to back by GUI.depth), then for Repaint.
-		static void GuiPasses()
+		// OnGUI once per event (front to back by GUI.depth): input events before Update, so scripts
+		// read a click in that frame's Update, and Repaint after LateUpdate.
+		static void GuiPasses(List<(int, Vector2)> events)
 		{
-			var events = new List<(int, Vector2)>(Input.frameEvents);
-			events.Add((GUI.Repaint, new Vector2()));
 			foreach (var (type, pos) in events)
 			{
 				var list = Behaviours().FindAll(m => m.started && Method(m.GetType(), "OnGUI") != null);
