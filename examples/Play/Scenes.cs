@@ -27,6 +27,7 @@ public static partial class Scenes
 		var dd = game.GetComponent<DDGame>();
 		dd.confirmGUIPrefab = dialogs.confirm;
 		dd.alertUIPrefab = dialogs.alert;
+		dialogs.alert.closingSpeed = -1;
 		dd.bufferingGUIPrefab = dialogs.buffering;
 		dd.singleButtonGUIPrefab = dialogs.single;
 		dd.guiPopup = Host.Prefab("GuiPopup", typeof(GuiPopupFX)).GetComponent<GuiPopupFX>();

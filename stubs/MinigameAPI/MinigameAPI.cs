@@ -1,5 +1,5 @@
 // Stand-in for the portal toolkit: the entry object and services the game reaches by reflection.
-// State lives in <MINIGAME_PORTAL_DIR or current dir>/portal.json; every call prints "[portal] method args".
+// State lives in <MINIGAME_PORTAL_DIR or the game's data folder>/portal.json; every call prints "[portal] method args".
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using UnityEngine;
 
 namespace MinigameAPI
 {
@@ -23,6 +24,7 @@ namespace MinigameAPI
 		internal PortalFile file = new PortalFile();
 		internal string path, username, userId, assetPath;
 		ArrayList callbacks;
+		internal MonoBehaviour wrapper;
 
 		public MinigameAPI()
 		{
@@ -46,16 +48,18 @@ namespace MinigameAPI
 		}
 
 		// wrapper is the game's MinigameAPIWrapper (the toolkit does not know its type).
-		public void init(object wrapper, string apiConfigUrl, string gameConfigUrl, ArrayList callbacksToRegister, MinigameAPIClasses.apiInitDelegate callback)
+		public void init(MonoBehaviour wrapper, string apiConfigUrl, string gameConfigUrl, ArrayList callbacksToRegister, MinigameAPIClasses.apiInitDelegate callback)
 		{
 			Log("init " + apiConfigUrl + " " + gameConfigUrl + " callbacks=" + (callbacksToRegister == null ? 0 : callbacksToRegister.Count));
 			callbacks = callbacksToRegister;
+			this.wrapper = wrapper;
 			username = Setting("MINIGAME_USERNAME", "Player");
 			userId = Setting("MINIGAME_USERID", "1");
-			path = Path.Combine(Setting("MINIGAME_PORTAL_DIR", Directory.GetCurrentDirectory()), "portal.json");
 			// The data folder: <data>/xml/minigameAPIConfig.xml -> <data>.
 			string config = (apiConfigUrl ?? "").Replace("file://", "");
-			assetPath = Setting("MINIGAME_ASSET_PATH", config == "" ? Directory.GetCurrentDirectory() : Path.GetDirectoryName(Path.GetDirectoryName(config)));
+			string data = config == "" ? Directory.GetCurrentDirectory() : Path.GetDirectoryName(Path.GetDirectoryName(config));
+			path = Path.Combine(Setting("MINIGAME_PORTAL_DIR", data), "portal.json");
+			assetPath = Setting("MINIGAME_ASSET_PATH", data);
 			try
 			{
 				if (File.Exists(path))
@@ -219,14 +223,14 @@ namespace MinigameAPI
 
 		public void track(MinigameAPIClasses.TrackEvent trackingEvent)
 		{
-			string name = trackingEvent == null ? null : trackingEvent.name;
-			MinigameAPI.Log("track " + name);
-			api.file.tracking.Add(new Note { name = name, userId = api.userId, time = DateTime.UtcNow });
+			MinigameAPI.Log("track " + (trackingEvent == null ? "null" : "event") + " #" + (api.file.tracking.Count + 1));
+			api.file.tracking.Add(new Note { name = "track", userId = api.userId, time = DateTime.UtcNow });
 			api.Save();
 		}
 	}
 
-	// The page's messages ("type|data"): pause|true, volume|0.5, destroy|.
+	// The page's messages ("type|data"): pause|true, volume|0.5, destroy|, and
+	// failedSiteLockCheck|width|height|text|redirectUrl|0xBackground|0xTextColor, passed to the wrapper.
 	public class ClientJSManager
 	{
 		internal MinigameAPI api;
@@ -251,6 +255,8 @@ namespace MinigameAPI
 				if (cb != null)
 					cb(api.file.volume);
 			}
+			else if (type == "failedSiteLockCheck")
+				api.wrapper.SendMessage("failedSiteLockCheck", data.Split('|'));
 			else if (type == "destroy")
 			{
 				MinigameAPIClasses.destroyDelegate cb = api.Callback<MinigameAPIClasses.destroyDelegate>();

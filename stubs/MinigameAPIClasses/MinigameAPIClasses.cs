@@ -26,6 +26,5 @@ public static class MinigameAPIClasses
 
 	public class TrackEvent
 	{
-		public string name;
 	}
 }
