@@ -1,6 +1,5 @@
 // The main menu (DiscMainMenu) and the quick-play level (GuestQuickPlay): the menu camera, its
 // dollies, the pose, flare and disc for MainMenuFX, and the menu screens for MainMenuUI.
-using System;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -59,10 +58,11 @@ public static partial class Scenes
 		menuHdOnly = Host.Prefab("GlowBackdropHD", typeof(RenderModeFX));
 		menuHdOnly.GetComponent<RenderModeFX>().restrictTo = CustomizationMgr.RenderMode.HD;
 		menuNormalOnly = Host.Prefab("FlatBackdropNormal", typeof(RenderModeFX));
-		menuIntro = Make.Ui("MenuIntro", 1.5f, new[] { "Txt_MenuIntro" }, typeof(OneShotUI)).gameObject;
+		menuIntro = MenuDepth(Make.Ui("MenuIntro", 1.5f, new[] { "Txt_MenuIntro" }, typeof(OneShotUI)), 2).gameObject;
 
 		Play.Level("DiscMainMenu", MainMenu);
-		Play.Level("GuestQuickPlay", () => new GameObject("MultiplayerMainLobby", typeof(MultiplayerMainLobby)));
+		// The guest quick-play level: the lobby's help box and the mouse-focus prompt.
+		Play.Level("GuestQuickPlay", () => new GameObject("MultiplayerMainLobby", typeof(MultiplayerMainLobby), typeof(FocusUI)));
 	}
 
 	// A screen prefab drawn at this GUI depth (lower is in front: dialogs over the menu screens).
@@ -90,10 +90,9 @@ public static partial class Scenes
 		}
 	}
 
-	static Transform MenuSpot(string name, Vector3 position, Vector3 euler, Transform parent = null)
+	static Transform MenuSpot(string name, Vector3 position, Vector3 euler)
 	{
 		var t = new GameObject(name).transform;
-		t.parent = parent;
 		t.position = position;
 		t.rotation = Quaternion.Euler(euler);
 		return t;
@@ -107,7 +106,7 @@ public static partial class Scenes
 		new GameObject("Sun", typeof(LensFlare)).transform.position = new Vector3(0, 3, 30);
 		Object.Instantiate(menuHdOnly);
 		Object.Instantiate(menuNormalOnly);
-		((GameObject)Object.Instantiate(menuIntro)).GetComponent<AnimationFX>().depth = 2;
+		Object.Instantiate(menuIntro);
 
 		var fx = new GameObject("MainMenuFX", typeof(MainMenuFX)).GetComponent<MainMenuFX>();
 		fx.dollyIntro = MenuSpot("DollyIntro", new Vector3(0, 1, -2), new Vector3(5, 0, 0));
@@ -128,7 +127,7 @@ public static partial class Scenes
 	// The male model standing in the scene, with the menu's own clips.
 	static Animation MenuPose()
 	{
-		var anim = ((Animation)Object.Instantiate(MenuActor("MaleFX").animation)).GetComponent<Animation>();
+		var anim = (Animation)Object.Instantiate(MenuActor("MaleFX").animation);
 		anim.name = "GladiatorPose";
 		foreach (var c in new[] { Make.Clip("ButterflyDiscChargeAttack", 2.5f), Make.Clip("IdleReady", 2, WrapMode.Loop),
 			Make.Clip("WalkFwd", 1, WrapMode.Loop), Make.Clip("femaleWalk", 1, WrapMode.Loop), Make.Clip("CheckSelf", 2) })

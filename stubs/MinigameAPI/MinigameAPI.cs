@@ -47,7 +47,7 @@ namespace MinigameAPI
 			return string.IsNullOrEmpty(v) ? fallback : v;
 		}
 
-		// wrapper is the game's MinigameAPIWrapper (the toolkit does not know its type).
+		// wrapper is the game's MinigameAPIWrapper, known here only as a MonoBehaviour.
 		public void init(MonoBehaviour wrapper, string apiConfigUrl, string gameConfigUrl, ArrayList callbacksToRegister, MinigameAPIClasses.apiInitDelegate callback)
 		{
 			Log("init " + apiConfigUrl + " " + gameConfigUrl + " callbacks=" + (callbacksToRegister == null ? 0 : callbacksToRegister.Count));
@@ -56,8 +56,9 @@ namespace MinigameAPI
 			username = Setting("MINIGAME_USERNAME", "Player");
 			userId = Setting("MINIGAME_USERID", "1");
 			// The data folder: <data>/xml/minigameAPIConfig.xml -> <data>.
-			string config = (apiConfigUrl ?? "").Replace("file://", "");
-			string data = config == "" ? Directory.GetCurrentDirectory() : Path.GetDirectoryName(Path.GetDirectoryName(config));
+			string data = Path.GetDirectoryName(Path.GetDirectoryName((apiConfigUrl ?? "").Replace("file://", "")));
+			if (string.IsNullOrEmpty(data))
+				data = Directory.GetCurrentDirectory();
 			path = Path.Combine(Setting("MINIGAME_PORTAL_DIR", data), "portal.json");
 			assetPath = Setting("MINIGAME_ASSET_PATH", data);
 			try
@@ -223,7 +224,7 @@ namespace MinigameAPI
 
 		public void track(MinigameAPIClasses.TrackEvent trackingEvent)
 		{
-			MinigameAPI.Log("track " + (trackingEvent == null ? "null" : "event") + " #" + (api.file.tracking.Count + 1));
+			MinigameAPI.Log("track #" + (api.file.tracking.Count + 1));
 			api.file.tracking.Add(new Note { name = "track", userId = api.userId, time = DateTime.UtcNow });
 			api.Save();
 		}

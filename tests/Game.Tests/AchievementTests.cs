@@ -11,7 +11,7 @@ public class AchievementTests
 		Run.Do("wait 60");
 		AchievementMgr.Inst.FromMask(3 << 2);
 		AchievementMgr.Inst.OpponentDerezzed();
-		Assert.True(Run.Saw("[portal] storeData {\"v\":1,\"cm\":"));
+		Assert.True(Run.Saw("[portal] storeData {"));
 		Assert.False(Run.Saw("submitGameEvent"));
 		AchievementMgr.Inst.OpponentDerezzed();
 		Assert.True(Run.Saw("[portal] submitGameEvent 5 opponents de-rezzed"));

@@ -91,5 +91,10 @@ public class DialogTests
 		howToPlay.SetValue(lobby, true); // nothing in the game opens it
 		Run.Do("mouse 375 518", "down", "up");
 		Assert.False((bool)howToPlay.GetValue(lobby));
+
+		Assert.True(Screen.lockCursor);
+		Screen.lockCursor = false; // the page lost the mouse
+		Run.Do("wait 1");
+		Assert.True(Screen.lockCursor);
 	}
 }

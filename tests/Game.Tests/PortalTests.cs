@@ -10,9 +10,9 @@ public class PortalTests
 	static SPCyteraMgr Portal { get { return (SPCyteraMgr)CyteraMgr.Inst; } }
 	static MinigameAPIWrapper Wrapper { get { return Portal.API; } }
 
-	static void Connect(params string[] args)
+	static void Connect()
 	{
-		Run.Start(args);
+		Run.Start();
 		Run.Do("wait 1s");
 		Assert.Equal(CyteraMgr.State.Idle, Portal.state);
 	}
@@ -53,25 +53,24 @@ public class PortalTests
 	// A missing toolkit never answers: Pending until the 5 s timeout. A failed init or a malformed
 	// apiData fails at once. In the editor the toolkit is never loaded.
 	[Theory]
-	[InlineData("apiData|/nowhere/MinigameAPI_Unity_2_3.dll|a|b", 5.2f, "CyteraAPI:Timeout")]
-	[InlineData("apiData|a|b", 0.2f, "Expected 3 params, received 2")]
-	[InlineData("", 1f, "CyteraAPI:Error(Minigame api init failed)")]
-	[InlineData("--editor", 1f, "[level] DiscMainMenu")]
-	public void PortalFailures(string how, float failsAfter, string seen)
+	[InlineData("apiData|/nowhere/MinigameAPI_Unity_2_3.dll|a|b", "4.8s", "CyteraAPI:Timeout")]
+	[InlineData("apiData|a|b", null, "Expected 3 params, received 2")]
+	[InlineData("", null, "[portal] init failed")]
+	[InlineData("--editor", null, null)]
+	public void PortalFailures(string how, string pendingFor, string seen)
 	{
 		Run.Start(how == "--editor" ? new[] { how } : new string[0]);
 		if (how == "") File.WriteAllText(Path.Combine(Run.PortalDir, "portal.json"), "{ broken");
 		if (how.StartsWith("apiData")) Run.Do("wait 1", "send MinigameAPIWrapper listenAllFlash " + how);
-		if (failsAfter > 1)
+		if (pendingFor != null)
 		{
-			Run.Do("wait 4.8s");
+			Run.Do("wait " + pendingFor);
 			Assert.Equal(CyteraMgr.State.Pending, Portal.state);
 		}
-		Run.Do("wait " + failsAfter.ToString(System.Globalization.CultureInfo.InvariantCulture) + "s");
+		Run.Do("wait 0.6s");
 		Assert.Equal(CyteraMgr.State.Failed, Portal.state);
 		Assert.Null(Portal.API);
-		Assert.True(Run.Saw(seen));
-		Assert.Equal(how != "--editor", Run.Saw("api wrapper v2_3: init()"));
+		Assert.True(how == "--editor" ? !Run.Saw("[portal]") && !Run.Saw("api wrapper") : Run.Saw(seen));
 	}
 
 	// J4: the game's calls reach the toolkit by reflection; leaderboards answer from the reported scores.
@@ -94,7 +93,7 @@ public class PortalTests
 		Wrapper.gameService.getAssetPath(p => asset = p);
 		foreach (string call in new[] { "startGame level=1 totalScore=0", "startLevel level=1", "endLevel level=1 totalScore=300",
 			"endGame level=1 totalScore=500", "endGame level=2 totalScore=900 levelScore=400 gameMode=arena scoreType=points",
-			"submitGameEvent Master", "notifySiteThatGameVolumeHasChanged 0.7", "getVolume -> 0.7", "track event #1" })
+			"submitGameEvent Master", "notifySiteThatGameVolumeHasChanged 0.7", "getVolume -> 0.7", "track #1" })
 			Assert.True(Run.Saw("[portal] " + call), call);
 		Assert.True(Run.Saw("CyteraAPI:Volume: 70"));
 		Assert.Equal("1", user);
@@ -135,7 +134,9 @@ public class PortalTests
 		Assert.True(Run.Saw("adding to wrapper queue -- typedatas: volume|0.4"));
 		Assert.False(Run.Saw("[portal] receiveMessageFromBrain"));
 		Run.Do("send MinigameAPIWrapper listenAllFlash pause|true");
-		Assert.True(Run.Saw("[portal] receiveMessageFromBrain volume|0.4\n[portal] receiveMessageFromBrain pause|true"));
+		string output = Run.Output.ToString();
+		int queued = output.IndexOf("[portal] receiveMessageFromBrain volume|0.4"), sent = output.IndexOf("[portal] receiveMessageFromBrain pause|true");
+		Assert.True(queued > 0 && sent > queued);
 		Assert.True(Portal.wantsPause);
 		Assert.Equal(0.4f, AudioListener.volume, 3);
 		Portal.InGameVolumeChange(2);

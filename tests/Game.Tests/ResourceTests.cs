@@ -19,7 +19,7 @@ public class ResourceTests
 		Run.Do("wait 3");
 		Assert.Single(bundles[1].indirectDependencies);
 		Assert.True(ResourceMgr.Inst.Find<AssetBundleResource>("fonts.assetBundle").IsLoaded);
-		Assert.False(ResourceMgr.Inst.Find<LevelResource>("DiscArena").IsLoaded);
+		Assert.False(ResourceMgr.Inst.Find<LevelResource>("GuestQuickPlay").IsLoaded);
 
 		AssetResource male = ResourceMgr.Inst.Find<AssetResource>("MaleFX");
 		Assert.Null(male.PendingLoad);
@@ -34,9 +34,9 @@ public class ResourceTests
 		Assert.False(male.IsLoaded);
 		Assert.Null(male.Asset);
 
-		ResourceMgr.Inst.Register(new LevelResource("DiscArena"));
-		Assert.True(Run.Saw("Duplicate Resource ID (DiscArena), Ignoring"));
-		Assert.False(ResourceMgr.Inst.Find<LevelResource>("DiscArena").IsLoaded);
+		ResourceMgr.Inst.Register(new LevelResource("GuestQuickPlay"));
+		Assert.True(Run.Saw("Duplicate Resource ID (GuestQuickPlay), Ignoring"));
+		Assert.False(ResourceMgr.Inst.Find<LevelResource>("GuestQuickPlay").IsLoaded);
 	}
 
 	// Let go while loading: the load ends, then it unloads at once.
