@@ -39,8 +39,8 @@ public static partial class Scenes
 		hud.powerUpIconDiscDeflect = new Texture2D(32, 32);
 		hud.powerUpIconHomingDisc = new Texture2D(32, 32);
 		match.hudUiPrefab = hud.GetComponent<AnimationFX>();
-		match.resultsUiPrefab = Make.Ui("ResultsUI", 0.5f, new[] { "Txt_YouWin", "Txt_YouGotDerezzed", "Txt_Score", "Txt_ScoreNum",
-			"Txt_Accuracy", "Txt_AccuracyNum", "Txt_Wins", "Txt_WinsNum", "Txt_Losses", "Txt_LossesNum",
+		match.resultsUiPrefab = Make.Ui("ResultsUI", 0.5f, new[] { "Txt_YouWin", "Txt_YouGotDerezzed", "Txt_ScoreNum",
+			"Txt_AccuracyNum", "Txt_Wins", "Txt_WinsNum", "Txt_Losses", "Txt_LossesNum",
 			"Btn_Continue", "BtnTxt_Continue", "Btn_MainMenu", "BtnTxt_MainMenu" }, typeof(ResultsUI));
 
 		var simple = Host.Prefab("SimpleInput", typeof(LocalGladiatorInput)).GetComponent<LocalGladiatorInput>();

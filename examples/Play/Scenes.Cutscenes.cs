@@ -22,7 +22,7 @@ public static partial class Scenes
 		courtLinking = Make.Sound("CourtLinking", 3);
 		courtBreaking = Make.Sound("CourtBreaking", 3);
 		rinzlerBoos = Make.Sound("RinzlerBoos", 2);
-		outroTracks = new[] { Make.Sound("OutroTrack1", 20), Make.Sound("OutroTrack2", 20) };
+		outroTracks = new[] { Make.Sound("OutroTrack1", 2), Make.Sound("OutroTrack2", 2), Make.Sound("OutroTrack3", 2) };
 
 		Play.Level("CutScene-Intro", () => Cutscene(true));
 		Play.Level("CutScene-Transition", () => Cutscene(false));

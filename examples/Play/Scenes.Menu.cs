@@ -39,7 +39,11 @@ public static partial class Scenes
 		ui.modeSelectPrefab = MenuDepth(Make.Ui<ModeUI>("mode", 1, "Btn_PlayNow", "BtnTxt_PlayNow", "Btn_Login", "BtnTxt_Login",
 			"BtnTxt_Or", "Txt_Or", "BtnTxt_SignUp", "BtnTxt_ToInviteYourFriends", "BtnTxt_PrivateRoom", "Btn_Practice",
 			"Btn_BackArrow", "BtnTxt_BackArrow"), 1);
-		ui.otherUserPrefab = MenuDepth(Make.Ui<OtherUserUI>("otherUser", 1, "Btn_BackArrow", "BtnTxt_BackArrow"), 1);
+		var lobby = Make.Ui("otherUser", 3, new[] { "Txt_Username", "ContenderPreloaderBkgrnd", "ContenderPreloaderHighlight",
+			"Txt_Contender", "LoadingBarBkgrnd", "LoadingBar", "LoadingBarArrow", "Btn_BackArrow", "BtnTxt_BackArrow" },
+			typeof(OtherUserUI), typeof(PublicLobbyUI));
+		MenuArt(lobby, "ContenderPreloaderBkgrnd", "ContenderPreloaderHighlight", "LoadingBarBkgrnd", "LoadingBar", "LoadingBarArrow");
+		ui.otherUserPrefab = MenuDepth(lobby, 1);
 
 		var code = Make.Ui<EnterCodeUI>("EnterCode", 0.5f, "Txt_Code*", "Txt_Invalid", "Txt_Success", "Btn_Submit", "Btn_Back");
 		code.blackGuardSFX = Make.Sound("BlackGuardUnlocked");

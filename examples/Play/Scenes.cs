@@ -48,7 +48,7 @@ public static partial class Scenes
 		game.GetComponent<UnlockMgr>().notificationPrefab = Make.Ui("UnlockNotification", 0.5f,
 			new[] { "Txt_TrackUnlocked", "Txt_SecondLine" }, typeof(UnlockUI));
 
-		new GameObject("Cytera", typeof(SPCyteraMgr));
+		new GameObject("Cytera", Play.Has("--multiplayer") ? typeof(MultiplayerPlatform) : typeof(SPCyteraMgr));
 		new GameObject("MinigameAPIWrapper", typeof(MinigameAPIWrapper));
 
 		var boot = new GameObject("Bootstrap", typeof(Bootstrap)).GetComponent<Bootstrap>();
