@@ -13,7 +13,7 @@ public static partial class Scenes
 	static void RegisterCutscenes()
 	{
 		cutsceneDisc = Host.Prefab("CutsceneDisc", typeof(CutsceneDiscFX)).GetComponent<CutsceneDiscFX>();
-		var mesh = new GameObject("DiscMesh", typeof(MeshFilter), typeof(MeshRenderer));
+		var mesh = Host.Prefab("DiscMesh", typeof(MeshFilter), typeof(MeshRenderer));
 		mesh.GetComponent<Renderer>().sharedMaterial = Make.Material("DiscGlow");
 		mesh.transform.parent = cutsceneDisc.transform;
 		opponentTitle = Make.Ui("OpponentTitle", 2, new[] { "Txt_OpponentTitle" }, typeof(OpponentTitleUI));
