@@ -9,6 +9,7 @@ public static partial class Scenes
 	// Clips the rigs share; looping ones cycle, the others play once.
 	static AnimationClip rigIdle, rigRun, rigLeft, rigRight, rigBack, rigJump, rigLoopKick, rigWallJump, rigStun, rigLand,
 		rigFlourish, rigDerez, rigCharge;
+	static readonly GameObject[] actorRigs = new GameObject[DDConstants.ResourceID.ActorFX.Length];
 
 	static void RegisterActors()
 	{
@@ -39,7 +40,7 @@ public static partial class Scenes
 		for (int i = 0; i < DDConstants.ResourceID.ActorFX.Length; i++)
 		{
 			string name = DDConstants.ResourceID.ActorFX[i];
-			Play.Asset(ActorRig(name, colors[i], ActorAI(name.Replace("FX", "AI"), difficulty[i], i), charge, aim, sparks), name);
+			Play.Asset(actorRigs[i] = ActorRig(name, colors[i], ActorAI(name.Replace("FX", "AI"), difficulty[i], i), charge, aim, sparks), name);
 			string music = DDConstants.ResourceID.ActorSFX[i];
 			if (music.Length > 0) Play.Asset(Make.Sound(music, 120), music);
 		}

@@ -2,7 +2,7 @@
 // a floor (tag Floor) boxed in by walls on layer 10 (tag Wall), two gladiators facing each other
 // along z (forward at -z, reverse, the local side in single player, at +z) with their discs and
 // play dollies, and MatchMgr with the countdown, HUD, results, derez, input, AI, scorekeeper and
-// power-up prefabs.
+// power-up prefabs; and DiscTest, a developer's bench for the effects.
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -17,6 +17,7 @@ public static partial class Scenes
 	static void RegisterMatch()
 	{
 		Play.Level("DiscArena", Arena);
+		Play.Level("DiscTest", DiscTestLevel, null);
 
 		var match = Host.Prefab("MatchMgr", typeof(MatchMgr), typeof(PowerUpSpawner)).GetComponent<MatchMgr>();
 		arenaMatch = match;
@@ -28,8 +29,9 @@ public static partial class Scenes
 			"HUD_PlayerImage", "HUD_OpponentPlayerImage", "HUD_PlayerEnergyBar", "HUD_OpponentEnergyBar", "Txt_ScoreNum",
 			"HUD_PlayerPowerUpBkgrnd", "HUD_PlayerPowerUpIcon", "Txt_PlayerPowerUpText",
 			"HUD_OpponentPowerUpBkgrnd", "HUD_OpponentPowerUpIcon", "Txt_OpponentPowerUpText");
-		hud.pausePrefab = Make.Ui("PauseUI", 0.5f, new[] { "Btn_Resume", "BtnTxt_Resume", "Btn_Restart", "BtnTxt_Restart",
-			"Btn_MainMenu", "BtnTxt_MainMenu" }, typeof(PauseUI));
+		MenuDepth(hud, 2); // the pause menu over the HUD, the confirm dialog over both
+		hud.pausePrefab = MenuDepth(Make.Ui("PauseUI", 0.5f, new[] { "Btn_Resume", "BtnTxt_Resume", "Btn_Restart", "BtnTxt_Restart",
+			"Btn_MainMenu", "BtnTxt_MainMenu" }, typeof(PauseUI)), 1);
 		hud.mute = new Texture2D(32, 32) { name = "Mute" };
 		hud.muteOff = new Texture2D(32, 32) { name = "MuteOff" };
 		hud.powerUpIconScoreBonus = new Texture2D(32, 32);
@@ -75,7 +77,8 @@ public static partial class Scenes
 		spawner.powerUpPrefabs = new Transform[kinds.Length - 1];
 		for (int i = 0; i < spawner.powerUpPrefabs.Length; i++)
 		{
-			spawner.powerUpPrefabs[i] = Host.Prefab("PowerUp" + kinds[i], typeof(MeshFilter), typeof(MeshRenderer)).transform;
+			spawner.powerUpPrefabs[i] = Host.Prefab("PowerUp" + kinds[i], typeof(MeshFilter), typeof(MeshRenderer), typeof(SpinFX), typeof(PulseFX)).transform;
+			spawner.powerUpPrefabs[i].GetComponent<SpinFX>().speed = 90;
 			spawner.powerUpPrefabs[i].GetComponent<Renderer>().sharedMaterial = Make.Material("PowerUp" + kinds[i]);
 		}
 		var local = Host.Prefab("LocalPowerUpSpawner", typeof(LocalPowerUpSpawner)).GetComponent<LocalPowerUpSpawner>();
@@ -166,6 +169,13 @@ public static partial class Scenes
 		dolly.rotation = Quaternion.Euler(18, yaw, 0);
 		go.AddComponent<GladiatorCamera>().cameraRoot = root;
 		go.GetComponent<GladiatorCamera>().weight = 0.5f;
+		// The charge reticle on the floor and the flourish when fully charged.
+		new GameObject("ChargingReticle", typeof(ChargingFX)).transform.parent = go.transform;
+		var flourish = new GameObject("ChargedFlourish", typeof(MeshRenderer));
+		flourish.GetComponent<Renderer>().sharedMaterial = Make.Material("ChargedFlourish");
+		flourish.transform.parent = go.transform;
+		flourish.transform.localPosition = new Vector3(0.4f, 1.1f, 0.2f);
+		flourish.AddComponent<FullyChargedFX>().color = new Color(1, 1, 0.6f, 1);
 		return new MatchMgr.GladiatorObjects { gladiator = g, playDolly = dolly };
 	}
 
@@ -181,6 +191,10 @@ public static partial class Scenes
 
 		var forward = ArenaGladiator("GladiatorForward", -ArenaStartZ);
 		var reverse = ArenaGladiator("GladiatorReverse", ArenaStartZ);
+		var ignore = Host.Prefab("IgnoreCollisions", typeof(IgnoreCollisions)).GetComponent<IgnoreCollisions>();
+		ignore.c1 = forward.gladiator.collider;
+		ignore.c2 = reverse.gladiator.collider;
+		Object.Instantiate(ignore.gameObject).name = "IgnoreCollisions"; // the fighters never bump
 
 		var go = (GameObject)Object.Instantiate(arenaMatch.gameObject);
 		go.name = "MatchMgr";
@@ -189,5 +203,35 @@ public static partial class Scenes
 		match.reverse = reverse;
 		go.GetComponent<PowerUpSpawner>().floors = new[] {
 			ArenaFloor("PowerUpsLeft", -w + 1, -5, w - 4, 10), ArenaFloor("PowerUpsMiddle", -3, -5, 6, 10), ArenaFloor("PowerUpsRight", 3, -5, w - 4, 10) };
+	}
+
+	// A developer's bench (editor only): a showcase rig decorated with a test disc drifting away,
+	// an animated prop, the camera with the image effects, the noise graph and slow motion.
+	static void DiscTestLevel()
+	{
+		var cam = new GameObject("Main Camera", typeof(Camera), typeof(GrayscaleEffect), typeof(EdgeDetectEffect),
+			typeof(ColorCorrectionEffect), typeof(NoiseFX), typeof(SlowFX)) { tag = "MainCamera" };
+		cam.transform.position = new Vector3(0, 1.5f, -6);
+		foreach (ImageEffectBase fx in cam.GetComponents(typeof(ImageEffectBase))) fx.shader = Shader.Find("Hidden/" + fx.GetType().Name);
+		cam.GetComponent<GrayscaleEffect>().textureRamp = cam.GetComponent<ColorCorrectionEffect>().textureRamp = new Texture2D(256, 1);
+		cam.GetComponent<NoiseFX>().noise = new Noise { frequency = 0.5f };
+		cam.GetComponent<SlowFX>().speed = 0.5f;
+
+		var drift = Host.Prefab("TestDisc", typeof(MeshRenderer), typeof(DiscTest), typeof(WaitAndDestroy));
+		drift.GetComponent<DiscTest>().velocity = new Vector3(0, 0, 8);
+		drift.GetComponent<WaitAndDestroy>().useRealTime = true;
+		drift.GetComponent<WaitAndDestroy>().seconds = 2;
+		var deco = new GameObject("Decorations", typeof(DecorateGladiators)).GetComponent<DecorateGladiators>();
+		deco.decorations = new[] { new GladiatorDecorations {
+			root = new GameObject("Showcase").transform,
+			rigPrefab = actorRigs[(int)DDGame.Actor.Sentry].GetComponent<GladiatorRig>(),
+			attachmentPrefabs = new[] { drift } } };
+
+		var prop = new GameObject("Banner", typeof(Animation), typeof(example)).GetComponent<example>();
+		prop.animation.AddClip(Make.Clip("Unfurl", 1), "Unfurl");
+		prop.animation.AddClip(Make.Clip("Wave", 2, WrapMode.Loop), "Wave");
+		prop.firstName = "Unfurl";
+		prop.secondName = "Wave";
+		prop.durationOfFirst = 1;
 	}
 }

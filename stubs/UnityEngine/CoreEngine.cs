@@ -266,6 +266,7 @@ namespace UnityEngine
 						if (!c.destroyed)
 							try { c.EngineTick(); } catch (Exception e) { LogException(e); }
 			Pass("LateUpdate");
+			if (Application.isEditor) Pass("OnDrawGizmos"); // the editor's scene view draws the gizmos
 			GuiPasses(new List<(int, Vector2)> { (GUI.Repaint, new Vector2()) });
 			for (int n = 0; n < 10 && destroyQueue.Exists(d => d.Item2 <= Time.mTime); n++)
 			{

@@ -21,6 +21,7 @@ namespace UnityEngine
 			Input.Reset();
 			GUI.ResetAll();
 			Screen.fullScreen = Screen.lockCursor = false;
+			AudioListener.volume = 1;
 			MousePosition = new Vector3(0, 0, 0);
 		}
 
