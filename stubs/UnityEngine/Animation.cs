@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -53,8 +53,8 @@ namespace UnityEngine
 			}
 			time += dt * speed;
 			WrapMode mode = clip != null ? clip.wrapMode : WrapMode.Default;
-			// Once (and Default): playing past the end (or the start, backwards) stops and rewinds; Loop,
-			// PingPong and ClampForever keep playing (their pose wraps, bounces or holds).
+			// Once (and Default): playing past the end (or the start, backwards) stops and rewinds; Loop
+			// keeps playing (its pose wraps).
 			if ((mode == WrapMode.Once || mode == WrapMode.Default) && (speed > 0 ? time >= length : speed < 0 && time <= 0)) Stop();
 		}
 	}

@@ -433,7 +433,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Host.Log("Error: " + Text(message)); }
 	}
 
-	public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
+	public enum ThreadPriority { Normal = 2 }
 
 	// A local file (plain path or file:// URL), done from the frame after it was made; a bundle
 	// the host registered for that path comes as assetBundle.

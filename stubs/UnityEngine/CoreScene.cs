@@ -110,14 +110,12 @@ namespace UnityEngine
 		{
 			Engine.Message(new[] { this }, methodName, value, options);
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			var all = new List<GameObject>();
 			Tree(transform, all);
 			Engine.Message(all, methodName, parameter, options);
 		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
 		static void Tree(Transform t, List<GameObject> all)
 		{
@@ -133,7 +131,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }

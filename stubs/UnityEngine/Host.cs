@@ -64,6 +64,5 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool down) { Input.Set(-1 - button, down); }
 		public static void SetKey(KeyCode key, bool down) { Input.Set((int)key, down); }
 		public static void Type(string text) { Input.pendingTyped += text; }
-		public static void ScreenSize(int w, int h) { Screen.mWidth = w; Screen.mHeight = h; }
 	}
 }

@@ -191,13 +191,6 @@ namespace UnityEngine
 		}
 		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
-		// OpenGL-style projection as the engine's cameras use: view space looks down -z, clip z in [-1, 1].
-		public static Matrix4x4 Perspective(float fov, float aspect, float near, float far)
-		{
-			float f = 1 / (float)Math.Tan(fov * Mathf.Deg2Rad / 2);
-			return new Matrix4x4 { m00 = f / aspect, m11 = f, m22 = (far + near) / (near - far), m23 = 2 * far * near / (near - far), m32 = -1 };
-		}
-
 		// Gauss-Jordan with partial pivoting; a singular matrix gives all zeros.
 		public Matrix4x4 inverse
 		{
@@ -225,12 +218,6 @@ namespace UnityEngine
 		public Vector3 MultiplyPoint3x4(Vector3 p)
 		{
 			return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-		// Full projective transform, divided by w.
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float w = 1 / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
-			return MultiplyPoint3x4(p) * w;
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
