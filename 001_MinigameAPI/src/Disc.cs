@@ -267,7 +267,7 @@ public class Disc : MonoBehaviour
 
 	private void OnTriggerStay(Collider c)
 	{
-		// Retries while still overlapping until a strike is not Missed.
+		// Retries while still overlapping until a strike is not Ignored.
 		if (Owner && c == OpponentCollider && !mHasStruckPlayer)
 		{
 			TryStrike();

@@ -4,10 +4,10 @@ using UnityEngine;
 [Serializable]
 public class CameraQualityFX : MonoBehaviour
 {
-	// disable the camera glow effect if the setting is set to "fastest"
+	// disable the camera glow effect if the setting is set to Normal
 	public virtual void Start()
 	{
-		// Only FASTEST turns glow off; other modes leave the GlowEffect as it is.
+		// Only the Normal render mode turns glow off; other modes leave the GlowEffect as it is.
 		if (CustomizationMgr.Inst.renderMode == CustomizationMgr.RenderMode.Normal)
 			((Behaviour) GetComponent(typeof(GlowEffect))).enabled = false;
 	}

@@ -97,7 +97,7 @@ public class CutsceneFX : MonoBehaviour
 			StartCoroutine(DoFlares());
 		}
 		// The final-match banner shows when there is no game instance, or in single player against
-		// GLADIATOR_4.
+		// Rinzler.
 		if ((!(bool)DDGame.Inst || DDGame.Inst.IsSinglePlayer && DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler))
 		{
 			StartCoroutine(DoFinalMatchUI());

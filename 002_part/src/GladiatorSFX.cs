@@ -65,7 +65,7 @@ public class GladiatorSFX : MonoBehaviour
 
     public virtual void OnGladiatorStunned(Gladiator g)
     {
-        // Trulan gets the stunned set and every other actor gets the female set.
+        // Male gets the stunned set and every other actor gets the female set.
         if (g.Actor == DDGame.Actor.Male)
         {
             mSource.PlayOneShot(RandomClip(stunned));

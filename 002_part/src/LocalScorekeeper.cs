@@ -46,7 +46,7 @@ public class LocalScorekeeper : MonoBehaviour
 
         PowerUp.Type active = opponent.InUsePowerUp;
 
-        // An Accelerator swaps in its own range, a Destroyer doubles the normal damage, and each
+        // An AccelShot swaps in its own range, a SuperShot doubles the normal damage, and each
         // gives the opponent bonus points.
         if (active == PowerUp.Type.AccelShot)
         {
@@ -110,7 +110,7 @@ public class LocalScorekeeper : MonoBehaviour
     }
 
     /// <summary>
-    /// Unknown power-up types score 0 points. Accelerator and Destroyer take their score from
+    /// Unknown power-up types score 0 points. AccelShot and SuperShot take their score from
     /// duration constants.
     /// </summary>
     public virtual void OnPowerUpCapture(PowerUp p)

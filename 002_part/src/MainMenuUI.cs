@@ -287,7 +287,7 @@ public class MainMenuUI
 					
 					// After lobbyTimeoutSeconds (20 by default) the popup is deactivated and a
 					// confirm is shown. Yes keeps waiting; No returns to the main lobby, which the
-					// onMainLobby check then turns into the mode screen.
+					// InMainLobby check then turns into the mode screen.
 					if(timeout > lobbyTimeoutSeconds){
 						
 						SingleButtonUI.Deactivated(true); 

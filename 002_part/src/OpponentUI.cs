@@ -23,7 +23,7 @@ public class OpponentUI
 	public int opponentNumber = 1;
 	/// <summary>
 	/// Maps button number 1 to 4 onto an actor. The order is not sequential: button 1 gives
-	/// Opponent3 and button 3 gives Opponent1.
+	/// BlackGuard and button 3 gives Male.
 	/// </summary>
 	DDGame.Actor[] opponentIndexToActor = new DDGame.Actor[]{
 		DDGame.Actor.BlackGuard,
@@ -88,7 +88,7 @@ public class OpponentUI
 	{
 		
 		// "Btn_Opponent3" gives 3. That selects frameSteps[2], text keys ending in 3, and
-		// Opponent1 from CurrentActor.
+		// Male from CurrentActor.
 		opponentNumber = System.Convert.ToInt32(anim.Click.id.Substring(anim.Click.id.Length - 1));
 		targetTime = frameSteps[(opponentNumber - 1)];
 		anim["Txt_OpponentTitle"].ShowLocalizedText("OpponentName" + opponentNumber);

@@ -41,8 +41,8 @@ public class PublicLobbyUI : MonoBehaviour
 				
 		StartCoroutine("DoPreloaderBkgrnd");
 		
-		// Unless the 2A cutscene state is already reached, wait for state 2, trigger it, then wait
-		// for 2A before showing the local name.
+		// Unless InPublicLobby is already reached, wait for InMainLobby, trigger it, then wait
+		// for InPublicLobby before showing the local name.
 		if(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InPublicLobby)
 		{
 			while(CyteraMgr.Inst.CurrentStateId != CyteraMgr.State.InMainLobby)

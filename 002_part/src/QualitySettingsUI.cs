@@ -33,8 +33,7 @@ public class QualitySettingsUI : MonoBehaviour
 		anim = GetComponent(typeof(AnimationFX)) as AnimationFX;
 		highlightLayer = anim.data.FindLayer("QualitySelect");
 		
-		// The stored render mode is parsed as an index into frameSteps, so it must be a whole
-		// number within the array.
+		// The render mode's value indexes frameSteps.
 		int currRenderMode = CustomizationMgr.Inst.CurrentRenderMode;
 		targetTime = frameSteps[currRenderMode];
 	}

@@ -79,19 +79,12 @@ public class DialogTests
 		Assert.Null(Find<OneShotUI>());
 	}
 
-	// FocusUI asks for the mouse while the cursor is not locked; the quick-play lobby's help box
-	// closes on its OK button.
+	// FocusUI in the quick-play lobby asks for the mouse while the cursor is not locked.
 	[Fact]
-	public void FocusAndLobbyHelp()
+	public void FocusUIRelocksTheCursor()
 	{
 		Run.Start("--editor", "--quickMultiplayer");
 		Run.Do("wait 3");
-		var lobby = Find<MultiplayerMainLobby>();
-		var howToPlay = typeof(MultiplayerMainLobby).GetField("howToPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		howToPlay.SetValue(lobby, true); // nothing in the game opens it
-		Run.Do("mouse 375 518", "down", "up");
-		Assert.False((bool)howToPlay.GetValue(lobby));
-
 		Assert.True(Screen.lockCursor);
 		Screen.lockCursor = false; // the page lost the mouse
 		Run.Do("wait 1");

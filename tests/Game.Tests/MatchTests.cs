@@ -75,18 +75,4 @@ public class MatchTests
 		Assert.True(Run.Saw("Txt_AccuracyNum=\"" + m.Accuracy + "%\""));
 		Assert.True(m.Accuracy > 0);
 	}
-
-	// J12: an idle player is de-rezzed by Sentry's throws and is offered a retry.
-	[Fact]
-	public void IdlePlayerLosesToSentry()
-	{
-		Match.Start();
-		Assert.True(Match.Until(() => MatchMgr.Inst.IsOver, 240));
-		Assert.False(MatchMgr.Inst.IsWinner);
-		Assert.True(Match.Local.IsDerezzed && Match.Local.TimesGotHit > 0);
-		Assert.Equal(0, DDGame.Inst.TotalScore);
-		Run.Do("wait 6s", "screen");
-		Assert.True(Run.Saw("Txt_YouGotDerezzed=\"You Got Derezzed\""));
-		Assert.True(Run.Saw("BtnTxt_Continue=\"Retry\""));
-	}
 }

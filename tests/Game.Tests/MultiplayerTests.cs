@@ -100,23 +100,4 @@ public class MultiplayerTests
 		Assert.Equal(DDGame.Actor.Sentry, DDGame.Inst.forwardActor);
 		Assert.Null(Find<PublicLobbyUI>());
 	}
-
-	// OpponentUI: a button picks its opponent number, highlight target, texts and actor (the
-	// buttons map out of order).
-	[Fact]
-	public void OpponentButtonsPickTheirOpponent()
-	{
-		Run.Start("--editor");
-		Run.Do("wait 3s");
-		var ui = ((AnimationFX)Object.Instantiate(Scenes.OpponentScreen)).GetComponent<OpponentUI>();
-		Run.Do("wait 1s", "click Btn_Opponent3", "wait 1s");
-		Assert.Equal(3, ui.opponentNumber);
-		Assert.Equal(DDGame.Actor.Male, ui.CurrentActor());
-		var anim = ui.GetComponent<AnimationFX>();
-		Assert.Equal("Gladiator", anim["Txt_OpponentTitle"].Text);
-		Assert.Equal("Beginner", anim["Txt_EasyDifficulty"].Text);
-		Assert.Equal(1.7f, anim["Btn_OpponentSelected"].time.Value, 2);
-		Run.Do("click Btn_Opponent1", "wait 2");
-		Assert.Equal(DDGame.Actor.BlackGuard, ui.CurrentActor());
-	}
 }

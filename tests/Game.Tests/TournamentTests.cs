@@ -48,7 +48,11 @@ public class TournamentTests
 		{
 			Assert.Equal(matches[i], DDGame.Inst.forwardActor);
 			bool lose = i == 1;
-			if (lose) Until(() => MatchMgr.Inst.IsOver, 120); // the AI beats a player who stands still
+			if (lose)
+			{
+				Until(() => MatchMgr.Inst.IsOver, 120); // the AI beats a player who stands still
+				Assert.True(MatchMgr.Inst.Local.gladiator.TimesGotHit > 0);
+			}
 			else MatchMgr.Inst.Remote.gladiator.DrainEnergy(100);
 			Assert.Equal(!lose, MatchMgr.Inst.IsWinner);
 			int level = DDGame.Inst.Level, score = Continue();
