@@ -9,11 +9,11 @@ public class AchievementMgr : MonoBehaviour
 	public const string JsonKey = "am";
 
 	/// <summary>
-	/// The de-rez count is packed into bits 2..7 of the save mask, next to the two tournament flags
+	/// The de-rez count is packed into bits 2..31 of the save mask, next to the two tournament flags
 	/// in bits 0 and 1.
 	/// </summary>
 	const int totalDerezPackStartIndex = 2;
-	const int totalDerezPackEndIndex = 7;
+	const int totalDerezPackEndIndex = 31;
 
 	const int tournamentWonBit = 0;
 	const int tournamentWonAsBGBit = 1;
@@ -135,10 +135,13 @@ public class AchievementMgr : MonoBehaviour
 			// tracked separately, and each event fires only the first time.
 			if (DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler)
 			{
-				if (DDGame.Inst.CustomizedActor == DDGame.Actor.BlackGuard && !mWonTournamentAsBG)
+				if (DDGame.Inst.CustomizedActor == DDGame.Actor.BlackGuard)
 				{
-					mWonTournamentAsBG = true;
-					CyteraMgr.Inst.MetagameEvent ("TournamentWinnerAsBG");
+					if (!mWonTournamentAsBG)
+					{
+						mWonTournamentAsBG = true;
+						CyteraMgr.Inst.MetagameEvent ("TournamentWinnerAsBG");
+					}
 				}
 				else if (!mWonTournament)
 				{
@@ -221,7 +224,7 @@ public class AchievementMgr : MonoBehaviour
 			case 25: metaGameName = "25 opponents de-rezzed"; break;
 			case 50: metaGameName = "50 opponents de-rezzed"; break;
 			case 100: metaGameName = "100 opponents de-rezzed"; break;
-			case 250: metaGameName = "200 opponents de-rezzed"; break;
+			case 250: metaGameName = "250 opponents de-rezzed"; break;
 			case 500: metaGameName = "500 opponents de-rezzed"; break;
 			case 1000: metaGameName = "1000 opponents de-rezzed"; break;
 			default:

@@ -48,9 +48,9 @@ public class AnimationData : ScriptableObject
 		
 		foreach (Layer layer in layers)
 		{
-			// Layers with fewer than two keyframes are not set up here: no button parent, no text
-			// style and no keyframe data.
-			if (layer.keyFrames.Count < 2)
+			// Layers with no keyframes are not set up here: no button parent, no text style and no
+			// keyframe data.
+			if (layer.keyFrames.Count < 1)
 			{
 				continue;
 			}
@@ -241,21 +241,21 @@ public class AnimationData : ScriptableObject
 				continue;
 			}
 		
+			// GUI.matrix is only set for rotated or skewed layers and reset to identity when a
+			// plain layer follows, so later layers don't pick up its matrix.
+			if (!layer.IsPremultiplied)
+			{
+				GUI.matrix = layer.matrix;
+				inPremultiplied = true;
+			}
+			else if (inPremultiplied)
+			{
+				GUI.matrix = Matrix4x4.identity;
+				inPremultiplied = false;
+			}
+		
 			if (layer.image != null)
 			{
-				// GUI.matrix is only set for rotated or skewed layers and reset to identity when a
-				// plain layer follows, so later layers don't pick up its matrix.
-				if (!layer.IsPremultiplied)
-				{
-					GUI.matrix = layer.matrix;
-					inPremultiplied = true;
-				}
-				else if (inPremultiplied)
-				{
-					GUI.matrix = Matrix4x4.identity;
-					inPremultiplied = false;
-				}
-			
 				if (layer.isUnderMouse)
 				{
 					Color col = buttonHoverColor;
@@ -304,6 +304,11 @@ public class AnimationData : ScriptableObject
 					GUI.Label(layer.textBounds, layer.text.defaultText, layer.text.style); 
 				}
 			}
+		}
+		
+		if (inPremultiplied)
+		{
+			GUI.matrix = Matrix4x4.identity;
 		}
 		
 		return retVal;
@@ -705,7 +710,7 @@ public class AnimationData : ScriptableObject
 		#region Custom Methods
 		/// <summary>
 		/// Must be called after color, font or alignment change, since the style is built only
-		/// here. fontSize is not copied into it.
+		/// here.
 		/// </summary>
 		public void Initialize()
 		{
@@ -717,6 +722,7 @@ public class AnimationData : ScriptableObject
 			style.normal.textColor = col;
 			onNormal.textColor = col;
 			style.font = font;
+			style.fontSize = fontSize;
 			style.wordWrap = true;
 			
 			switch (alignment)

@@ -196,13 +196,16 @@ public class AnimationFX : MonoBehaviour
 		if (mHoverLayer != null)
 		{
 			// Plays when a new hover starts on a layer with a sound, or when the hovered id
-			// changes even without a rollover clip.
+			// changes; a layer without a rollover clip plays nothing.
 			if (isNewHover && mHoverLayer.onRollOver != null 
 			|| mHoverLayer.id != mPrevButtonHover)
 			{
 				mPrevButtonHover = mHoverLayer.id;
-				audioSource.clip = mHoverLayer.onRollOver;
-				audioSource.Play();
+				if (mHoverLayer.onRollOver != null)
+				{
+					audioSource.clip = mHoverLayer.onRollOver;
+					audioSource.Play();
+				}
 			}
 		}
 		

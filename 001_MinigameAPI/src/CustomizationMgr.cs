@@ -158,7 +158,7 @@ public class CustomizationMgr : MonoBehaviour
 		if (ret || usingSecretColor != flag)
 		{
 			usingSecretColor = flag;
-			SetMaterialColor (secretColor);
+			SetMaterialColor (GlowColor);
 			return true;
 		}
 		return false;

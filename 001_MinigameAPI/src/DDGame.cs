@@ -270,6 +270,7 @@ public class DDGame : MonoBehaviour
 
 		switch (opponent)
 		{
+			case Actor.Male:	mLevel = 0;	break;
 			case Actor.Sentry:	mLevel = 1; mTournamentScoreTally = 0;	break; // Reset first (1st) battle score
 			case Actor.BlackGuard:	mLevel = 2;		break;
 			case Actor.Female:	mLevel = 3;	break;
@@ -408,7 +409,7 @@ public class DDGame : MonoBehaviour
 		else
 			resource = PickRandomSoundAsset();
 
-		if (!resource.IsLoaded)
+		if (resource != null && !resource.IsLoaded)
 		{
 			resource.Retain();
 			while (!resource.IsLoaded)

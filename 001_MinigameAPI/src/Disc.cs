@@ -239,6 +239,8 @@ public class Disc : MonoBehaviour
 			}
 		}
 
+		// The flight is over: the way home strikes nobody.
+		mHasStruckPlayer = true;
 		Vector3 delta = Owner.Rig.handPropJoint.position - mRoot.position;
 		float distance = sim.speed * Time.deltaTime;
 		// Return flight moves a fixed step each frame toward the hand, which may move, and ends
@@ -259,7 +261,7 @@ public class Disc : MonoBehaviour
 
     private void OnTriggerEnter(Collider c)
     {
-        if (Owner && c == OpponentCollider)
+        if (Owner && c == OpponentCollider && !mHasStruckPlayer)
         {
             TryStrike();
         }
@@ -314,6 +316,16 @@ public class Disc : MonoBehaviour
 		mTrail = GetComponentInChildren<TrailRenderer>();
 		mTrail.sharedMaterial = new Material(mTrail.sharedMaterial);
 		mTrail.enabled = false;
+	}
+
+	private void OnDestroy()
+	{
+		// The per-disc material copies made in Start go with the disc.
+		if (mRenderer != null)
+		{
+			Destroy(mRenderer.sharedMaterial);
+			Destroy(mTrail.sharedMaterial);
+		}
 	}
 
 	private void DoThrow()

@@ -105,7 +105,7 @@ public class Gladiator : MonoBehaviour
 	public bool IsCharging { get { return mCharge >= 0; } }
 	public bool IsStunned { get { return mStun > 0; } }
 	public bool IsCoolingDown { get { return mCoolDown > 0; } }
-	public bool IsDerezzed { get { return mEnergy < 0; } }
+	public bool IsDerezzed { get { return mEnergy < float.Epsilon; } }
 	public bool IsLoopKicking { get { return mIsLoopKicking; } }
 	public bool IsWallRunning { get { return mIsWallJumping; } }
 	

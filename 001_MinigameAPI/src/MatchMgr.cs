@@ -193,8 +193,8 @@ public class MatchMgr : MonoBehaviour
 	}
 
 	public void Unpause() {
-		if (mPausedCount > 0 && mInputs != null) {
-			if (--mPausedCount == 0) {
+		if (mPausedCount > 0) {
+			if (--mPausedCount == 0 && mInputs != null) {
 				foreach (GameObject g in mInputs) { g.active = true; }
 			}
 		}

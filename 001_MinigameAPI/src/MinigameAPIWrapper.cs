@@ -200,7 +200,7 @@ public class MinigameAPIWrapper : MonoBehaviour
 			
 			Debug.Log("delimiter: " + delimiter + " type: " + type + " datas: " + datasString);
 			
-			if (type == "apiData")
+			if (type == "apiData" && __loader == null)
 			{
 				datas = datasString.Split("|".ToCharArray());
 				if (datas.Length == 3)
@@ -220,6 +220,7 @@ public class MinigameAPIWrapper : MonoBehaviour
 			else
 			{
 				Debug.Log("adding to wrapper queue -- typedatas: " + typedatas);
+				if (__numBrainQueue == __brainQueue.Length) Array.Resize(ref __brainQueue, __numBrainQueue * 2);
 				__brainQueue[__numBrainQueue] = typedatas;
 				__numBrainQueue++;
 			}

@@ -31,7 +31,7 @@ public class CutsceneSFX : MonoBehaviour
         mSource.loop = false;
 
         // Rinzler boos play on the alternate channel alongside the cutscene sound.
-        if (DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler && rinzlerBoos != null)
+        if (DDGame.Inst != null && DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler && rinzlerBoos != null)
         {
             Jukebox.Inst.PlayOnAlternateChannel(rinzlerBoos, rinzlerBoosSFXDelay);
         }

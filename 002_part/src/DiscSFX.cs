@@ -66,9 +66,8 @@ public class DiscSFX : MonoBehaviour
 
     public virtual AudioClip RandomClip(AudioClip[] clipArray)
     {
-        // Random.value can return 1.0, which would index one past the end; an empty array always
-        // throws.
-        return clipArray[Mathf.FloorToInt(UnityEngine.Random.value*clipArray.Length)];
+        // An empty array always throws.
+        return clipArray[UnityEngine.Random.Range(0, clipArray.Length)];
     }
 
     public virtual void PlayClip(System.Object clip)

@@ -69,7 +69,7 @@ public class FullyChargedFX : MonoBehaviour {
             flourishRoot.localScale = Vector3.one *
                 Mathf.Lerp(baseScale, scale * baseScale, x);
 
-            flourish.sharedMaterial.color = Color.Lerp(baseColor,color, 0.5f + 0.5f * x);
+            flourish.sharedMaterial.color = Color.Lerp(baseColor,color, 0.5f + 0.5f * (1 - x));
             yield return null;
             t += Time.deltaTime;
         }

@@ -19,7 +19,7 @@ public class GladiatorCamera : MonoBehaviour {
   }
   
   public void Update() {
-    targetPosition.x = root.position.x;
+    targetPosition.x = root.position.x + baseOffset.x;
     
     // weight 0 keeps the camera at its start, 1 tracks the fighter's x fully; y and z stay where
     // they began.

@@ -45,7 +45,7 @@ public class GladiatorSFX : MonoBehaviour
     {
         if (g.IsLoopKicking) {
 
-            mSource.PlayOneShot(loopKick[Mathf.FloorToInt(UnityEngine.Random.value*loopKick.Length)]);
+            mSource.PlayOneShot(RandomClip(loopKick));
         }
         else
         {
@@ -181,8 +181,7 @@ public class GladiatorSFX : MonoBehaviour
 
     public virtual AudioClip RandomClip(AudioClip[] clipArray)
     {
-        // Random.value can be 1.0, which makes this index equal the length.
-        return clipArray[Mathf.FloorToInt(UnityEngine.Random.value*clipArray.Length)];
+        return clipArray[UnityEngine.Random.Range(0, clipArray.Length)];
     }
 
     public virtual void PlayClip(System.Object clip)

@@ -54,7 +54,7 @@ public class InstructionsUI
 		// 1/6 and is opaque from 0.5. At 0.3 the alpha is 3*0.3-0.5 = 0.4.
 		highlightLayer.tintMod.a = Mathf.Clamp01(3 * anim.TimeRatio - 0.5f);
 		
-		if (anim.HasClick == true && anim.Click.id.StartsWith("Btn_Track") == true) 
+		if (anim.HasClick == true && anim.Click.id.StartsWith("Btn_Track") == true && anim.Click.id != "Btn_TrackSelected") 
 		{
 			TrackSelection();
         }

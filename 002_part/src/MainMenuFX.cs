@@ -130,8 +130,9 @@ public class MainMenuFX : MonoBehaviour
 				yield return null;
 			}
 			
-			// Only the gladiator object is destroyed; the disc copy goes with it because it is
-			// parented under the rig.
+			// The disc copy goes with the gladiator object because it is parented under the rig;
+			// its material copy is destroyed on its own.
+			Object.Destroy(discRend.sharedMaterial);
 			GameObject.Destroy(anim.gameObject);
 		}
 	}

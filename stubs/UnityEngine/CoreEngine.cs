@@ -437,7 +437,7 @@ namespace UnityEngine
 
 	// A local file (plain path or file:// URL), done from the frame after it was made; a bundle
 	// the host registered for that path comes as assetBundle.
-	public sealed class WWW
+	public sealed class WWW : IDisposable
 	{
 		readonly int frame;
 		readonly byte[] data;
@@ -454,6 +454,7 @@ namespace UnityEngine
 			else err = "Couldn't open file " + path;
 		}
 
+		public void Dispose() {}
 		public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 		public bool isDone { get { return Time.frameCount > frame; } }
 		public string error { get { return isDone ? err : null; } }

@@ -17,6 +17,7 @@ namespace UnityEngine
 		public GUIStyleState normal { get; } = new GUIStyleState();
 		public GUIStyleState onNormal { get; } = new GUIStyleState();
 		public Font font { get; set; }
+		public int fontSize { get; set; }
 		public bool wordWrap { get; set; }
 		public TextAnchor alignment { get; set; }
 		public static GUIStyle none { get { return new GUIStyle(); } }

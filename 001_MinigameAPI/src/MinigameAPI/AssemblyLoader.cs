@@ -41,6 +41,7 @@ namespace MinigameAPI
             {
             	err = www.error;
         	}
+        	www.Dispose();
         
          	callback(assembly, err);
         }
