@@ -402,8 +402,8 @@ public class DDGame : MonoBehaviour
 			}
 		}
 
-		// Single player uses the opponent's own sounds, which are empty for Male and CLU.
-		// Multiplayer picks a random sound set.
+		// Single player uses the opponent's own sounds, which are empty for Male and CLU (no
+		// sounds, no music). Multiplayer picks a random sound set.
 		if (IsSinglePlayer)
 			resource = SoundsAssetsFor(RemoteActor);
 		else
@@ -467,7 +467,7 @@ public class DDGame : MonoBehaviour
 
 		mReadyToStartGame = false;
 		mReadyToShowOpponent = false;
-		AudioClip music = (AudioClip)resource.Asset;
+		AudioClip music = resource != null ? (AudioClip)resource.Asset : null;
 
 		if (IsMultiPlayer)
 		{

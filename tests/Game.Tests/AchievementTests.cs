@@ -49,5 +49,34 @@ public class AchievementTests
 		AchievementMgr.Inst.OpponentDerezzed();
 		Assert.True(Run.Saw("[portal] submitGameEvent 5 opponents de-rezzed"));
 		Assert.Equal(5, AchievementMgr.Inst.ToMask >> 2);
+
+		// Counts past 63 survive the save and the next run; 100 and 250 are reported by name.
+		AchievementMgr.Inst.FromMask(98 << 2);
+		AchievementMgr.Inst.OpponentDerezzed();
+		Run.Restart();
+		Run.Do("wait 60");
+		AchievementMgr.Inst.OpponentDerezzed();
+		Assert.True(Run.Saw("[portal] submitGameEvent 100 opponents de-rezzed"));
+		AchievementMgr.Inst.FromMask(249 << 2);
+		AchievementMgr.Inst.OpponentDerezzed();
+		Assert.True(Run.Saw("[portal] submitGameEvent 250 opponents de-rezzed"));
+	}
+
+	// A BlackGuard player who already won as BlackGuard wins the tournament again: no event, and
+	// the normal win stays unset.
+	[Fact]
+	public void BlackGuardWinsTheTournamentOnce()
+	{
+		Run.Start();
+		Run.Do("wait 3s");
+		AchievementMgr.Inst.FromMask(1 << 1);
+		CustomizationMgr.Inst.EnableBlackGuard(true);
+		DDGame.Inst.StartSinglePlayerMatch(DDGame.Actor.Rinzler, DDGame.Transition.None);
+		DDGame.Inst.ReadyToPlay();
+		TournamentTests.Until(() => Application.loadedLevelName == "DiscArena" && MatchMgr.Inst.IsPlaying);
+		MatchMgr.Inst.Remote.gladiator.DrainEnergy(100);
+		Assert.True(MatchMgr.Inst.IsWinner);
+		Assert.False(Run.Saw("submitGameEvent TournamentWinner"));
+		Assert.Equal(1 << 1, AchievementMgr.Inst.ToMask & 3);
 	}
 }

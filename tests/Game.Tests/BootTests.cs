@@ -25,13 +25,16 @@ public class BootTests
 		Assert.Equal(level, Application.loadedLevelName);
 	}
 
-	[Fact]
-	public void EditorStartInArenaGoesStraightIntoAMatch()
+	// Male has no sound set of his own.
+	[Theory]
+	[InlineData(DDGame.Actor.Rinzler)]
+	[InlineData(DDGame.Actor.Male)]
+	public void EditorStartInArenaGoesStraightIntoAMatch(DDGame.Actor opponent)
 	{
-		Run.Start("--editor", "--startInArena", "--opponent=Rinzler");
+		Run.Start("--editor", "--startInArena", "--opponent=" + opponent);
 		Run.Do("wait 10");
 		Assert.Equal("DiscArena", Application.loadedLevelName);
-		Assert.Equal(DDGame.Actor.Rinzler, DDGame.Inst.forwardActor);
+		Assert.Equal(opponent, DDGame.Inst.forwardActor);
 		Assert.Equal(DDGame.Actor.Male, DDGame.Inst.reverseActor);
 		Assert.False(Run.Saw("[level] DiscMainMenu"));
 	}

@@ -79,6 +79,22 @@ public class DialogTests
 		Assert.Null(Find<OneShotUI>());
 	}
 
+	// A layer with a single keyframe shows at its time, and drawing leaves no turned layer's
+	// matrix behind.
+	[Fact]
+	public void ScreenLayersDrawOneKeyLayersAndResetTheMatrix()
+	{
+		Run.Start("--editor");
+		Run.Do("mouse 50 " + (Screen.height - 20));
+		AnimationData d = Make.Data(1, "Btn_One", "Btn_Turned", "Txt_After");
+		d.layers[0].keyFrames.RemoveAt(1);
+		d.layers[1].keyFrames.ForEach(k => k.degrees = 30);
+		d = d.Clone();
+		Assert.Same(d.layers[0], d.DoUpdate(0));
+		d.DoGUI();
+		Assert.Equal(Matrix4x4.identity, GUI.matrix);
+	}
+
 	// FocusUI in the quick-play lobby asks for the mouse while the cursor is not locked.
 	[Fact]
 	public void FocusUIRelocksTheCursor()

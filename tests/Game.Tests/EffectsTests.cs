@@ -40,6 +40,8 @@ public class EffectsTests
 		var flourish = g.GetComponentInChildren<FullyChargedFX>();
 		Assert.True(Match.Until(() => flourish.transform.localScale.x > 1.2f, 3));
 		Assert.NotEqual(Color.white, flourish.renderer.sharedMaterial.color);
+		Run.Do("wait 1s"); // the flourish ends at its colour
+		Assert.Equal(flourish.color.b, flourish.renderer.sharedMaterial.color.b, 1);
 
 		var particles = g.GetComponentInChildren<GladiatorParticleFX>();
 		Assert.Equal(g.Rig.GlowColor, particles.renderer.sharedMaterial.GetColor("_Color"));

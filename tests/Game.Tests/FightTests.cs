@@ -73,6 +73,15 @@ public class FightTests
 		Assert.True(Match.Until(() => g.TimesRicochet > 0, 3));
 		Assert.InRange(g.OwnedDisc.transform.position.x, -Scenes.ArenaHalfWidth, Scenes.ArenaHalfWidth);
 		Assert.True(Match.Until(() => g.IsDiscInHand, 15));
+
+		// Its ricochets spent, the disc flies home through the opponent and strikes nobody.
+		g.OwnedDisc.ricochetMax = 1;
+		Run.Do("mouse 0 300", "down", "up");
+		Assert.True(Match.Until(() => g.TimesRicochet == 1, 3));
+		Gladiator o = Match.Remote;
+		o.transform.position = Vector3.Lerp(g.OwnedDisc.transform.position, g.Rig.handPropJoint.position, 0.5f);
+		Assert.True(Match.Until(() => g.IsDiscInHand, 15));
+		Assert.Equal(0, o.TimesGotHit + o.TimesGotStunned);
 	}
 
 	// J13 + J17: strikes smack, stun, are ignored while stunned, dodged by loop kicks and wall

@@ -64,6 +64,9 @@ public class HudTests
 	{
 		Run.Start("--editor", "--startInArena", "--opponent=Sentry");
 		Assert.True(Match.Until(() => MatchMgr.Inst && MatchMgr.Inst.IsInCountdown && Find<HudUI>(), 10));
+		MatchMgr.Inst.Pause(); // the pause menu, before the inputs exist
+		MatchMgr.Inst.Unpause();
+		Assert.False(MatchMgr.Inst.IsPaused);
 		float volume = AudioListener.volume;
 		Run.Do("wait 2", "click Btn_Mute", "click Btn_Fullscreen");
 		Assert.Equal(volume, AudioListener.volume);
