@@ -79,17 +79,18 @@ public class DialogTests
 		Assert.Null(Find<OneShotUI>());
 	}
 
-	// A layer with a single keyframe shows at its time, and drawing leaves no turned layer's
-	// matrix behind.
+	// A layer with a single keyframe shows at its time; turned layers, text too, leave no matrix
+	// behind them.
 	[Fact]
 	public void ScreenLayersDrawOneKeyLayersAndResetTheMatrix()
 	{
 		Run.Start("--editor");
 		Run.Do("mouse 50 " + (Screen.height - 20));
 		AnimationData d = Make.Data(1, "Btn_One", "Btn_Turned", "Txt_After");
-		d.layers[0].keyFrames.RemoveAt(1);
-		d.layers[1].keyFrames.ForEach(k => k.degrees = 30);
-		d = d.Clone();
+		d.layers[0].keyFrames = new List<AnimationData.KeyFrame> { new AnimationData.KeyFrame() };
+		for (int i = 1; i < 3; i++)
+			d.layers[i].keyFrames = new List<AnimationData.KeyFrame> { new AnimationData.KeyFrame { degrees = 30 }, new AnimationData.KeyFrame { time = 1, degrees = 30 } };
+		d = d.Clone(); // set up anew
 		Assert.Same(d.layers[0], d.DoUpdate(0));
 		d.DoGUI();
 		Assert.Equal(Matrix4x4.identity, GUI.matrix);

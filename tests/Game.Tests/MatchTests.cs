@@ -55,6 +55,8 @@ public class MatchTests
 		Assert.Equal(2, Object.FindObjectsOfType(typeof(LocalScorekeeper)).Length);
 		Assert.NotNull(Object.FindObjectOfType(typeof(HudUI)));
 		Assert.Equal(m.Local.playDolly, Camera.main.transform.parent);
+		Match.Local.defense = 1; // Sentry fights on, but cannot win first
+
 
 		Assert.True(Match.Until(() => {
 			if (Match.Local.IsDiscInHand && Match.Local.Charge > 0.95f) Match.AimAndThrow(Match.Remote);
