@@ -22,7 +22,7 @@ public class ChargeFX : MonoBehaviour
 		weight = 10;
 	}
 	
-	private AnimationState t;
+	private AnimationState poseState;
 	private float lookWeight = 1;
 	private float twistWeight = 1;
 	private Quaternion targetRotation;
@@ -31,21 +31,21 @@ public class ChargeFX : MonoBehaviour
 	{
 		// Reuse the pose state if this clip was already added; otherwise create it, limited to the
 		// upper torso.
-		t = fx.pose[clip.name];
-		if (t == null)
+		poseState = fx.pose[clip.name];
+		if (poseState == null)
 		{
-			t = fx.InitClip(clip);
-			t.AddMixingTransform(fx.gladiator.Rig.upperTorsoJoint);
+			poseState = fx.InitClip(clip);
+			poseState.AddMixingTransform(fx.gladiator.Rig.upperTorsoJoint);
 		}
-		t.enabled = true;
-		t.weight = 0;
-		t.time = 0;
+		poseState.enabled = true;
+		poseState.weight = 0;
+		poseState.time = 0;
 	}
 	
 	public virtual void DoThrow(GladiatorFX fx)
 	{
-		t.time = chargeTime;
-		t.weight = weight;
+		poseState.time = chargeTime;
+		poseState.weight = weight;
 	}
 	
 	public virtual void DoUpdate(GladiatorFX fx)
@@ -54,27 +54,27 @@ public class ChargeFX : MonoBehaviour
 		if (fx.gladiator.IsCharging)
 		{
 			// Charge up until the maximum is reached.
-			t.weight = Mathf.Min(t.weight + weight * Time.deltaTime / chargeTime, weight);
+			poseState.weight = Mathf.Min(poseState.weight + weight * Time.deltaTime / chargeTime, weight);
 			// With weight 10 and chargeTime 0.25, weight rises 40 per second and fills at the same
 			// moment the pose time does.
-			t.time = Mathf.Min(t.time + Time.deltaTime, chargeTime);
+			poseState.time = Mathf.Min(poseState.time + Time.deltaTime, chargeTime);
 		}
 		else
 		{
 			// Release to zero out over time.
-			t.time += Time.deltaTime;
+			poseState.time += Time.deltaTime;
 			// From 0.85 s before the clip end, time holds there while weight falls 10 per second;
 			// below zero the effect destroys itself.
-			if (t.time > t.length - 0.85f)
+			if (poseState.time > poseState.length - 0.85f)
 			{
 				// Drop weight back down to minimum
-				t.time = t.length - 0.85f;
-				t.weight -= 10 * Time.deltaTime;
-				if (t.weight < 0)
+				poseState.time = poseState.length - 0.85f;
+				poseState.weight -= 10 * Time.deltaTime;
+				if (poseState.weight < 0)
 					Dispose();
 			}
-			else if (t.weight < 5)
-				t.weight = Mathf.Min(t.weight + 5 * Time.deltaTime, 5);
+			else if (poseState.weight < 5)
+				poseState.weight = Mathf.Min(poseState.weight + 5 * Time.deltaTime, 5);
 		}
 	}
 
@@ -123,7 +123,7 @@ public class ChargeFX : MonoBehaviour
 
 	public virtual void Dispose()
 	{
-		t.enabled = false;
+		poseState.enabled = false;
 		Destroy(gameObject);
 	}
 	

@@ -133,11 +133,10 @@ public class ChargingFX : MonoBehaviour
 		root.position = gladiator.Root.position;
 		
 		//nudge the reticle up a bit, away from the ground
-		float up = 0.05f;
 		Vector3 position = root.position;
 		// Height is set outright, not added, so the reticle stays at 0.05 whatever the gladiator's
 		// height.
-		position.y = up;
+		position.y = 0.05f;
 		root.position = position;
 		//make sure we're parallel to the ground
 		root.rotation = Quaternion.identity;

@@ -66,12 +66,12 @@ public class DerezFX : MonoBehaviour {
         gladiator.OwnedDisc.transform.parent = null;
         Destroy(gladiator.OwnedDisc.gameObject);
     // Play the clip
-        var adjChild = gladiator.Rig.animation;
-        var animationState = adjChild[animationToPlay.name] ;
+        var rigAnimation = gladiator.Rig.animation;
+        var animationState = rigAnimation[animationToPlay.name] ;
         animationState.time = 0;
         animationState.weight = 1;
         animationState.speed = 1;
-        adjChild.Play(animationToPlay.name);
+        rigAnimation.Play(animationToPlay.name);
     // Fade
         backgroundStyle = new GUIStyle();
         fadeTexture = new Texture2D(1, 1);
@@ -83,13 +83,11 @@ public class DerezFX : MonoBehaviour {
         flare = (LensFlare)Instantiate(lensFlarePrefab, gladiator.Rig.discPortJoint.position, gladiator.Rig.discPortJoint.rotation);
         var ft = flare.transform;
         ft.parent = gladiator.Rig.discPortJoint;
-        var cZ = ft.localPosition.z;
         // Pulls the flare back along the joint's local z by flareOffset, e.g. z 0.1 with offset
         // 0.25 gives -0.15.
-        var l = cZ - flareOffset;
-        var fv = ft.localPosition;
-        fv.z = l;
-        ft.localPosition = fv;
+        var flarePosition = ft.localPosition;
+        flarePosition.z = ft.localPosition.z - flareOffset;
+        ft.localPosition = flarePosition;
         maxBrightness = flare.brightness;
         // Brightness starts at zero and Update eases it up to the prefab's original value during
         // the slowdown.

@@ -29,8 +29,8 @@ public class Disc : MonoBehaviour
 			float distance = this.speed * dt;
 			RaycastHit hit;
 
-			// Only colliders on the layer with mask 1024 stop or bounce the disc.
-			if (Physics.Raycast(position, direction, out hit, distance, 1024))
+			// Only colliders on the disc geometry layer stop or bounce the disc.
+			if (Physics.Raycast(position, direction, out hit, distance, DDConstants.DiscGeometryLayer))
 			{
 				this.position = hit.point;
 				// Mirrors the direction about the wall normal; y is then zeroed and the vector

@@ -256,9 +256,9 @@ public class Gladiator : MonoBehaviour
 		// floor.xMin 0 and xSize 10, x = 2 gives s = 0.2, which becomes 0.05. The outer sixth on
 		// each side saturates to 0 or 1.
 		s = Mathf.Clamp01(1.5f * (s - 0.5f) + 0.5f);
-		// The mapping is mirrored for side 0 so that each side aims toward the same world side.
+		// The mapping is mirrored for the Forward side so that each side aims toward the same world side.
 		// The result is then mapped from [0, 1] to [-1, 1].
-		return ChargeInDirectionNorm(-1.0f + (((int)side == 0 ? 1.0f - s : s) * 2.0f));
+		return ChargeInDirectionNorm(-1.0f + ((side == DDGame.Side.Forward ? 1.0f - s : s) * 2.0f));
 	}
 	
 	public bool CancelCharge()
@@ -271,10 +271,10 @@ public class Gladiator : MonoBehaviour
 		return true;
 	}
 
-	public void EnableAutoCharge(bool flag)
+	public void EnableAutoCharge(bool enable)
 	{
-		mDoAutoCharge = flag;
-		if (flag)
+		mDoAutoCharge = enable;
+		if (enable)
 			BeginCharging();
 		else
 			CancelCharge();
@@ -333,11 +333,10 @@ public class Gladiator : MonoBehaviour
 		sim.speed = (mPowerUpInUse == PowerUp.Type.AccelShot ? accelThrowImpulse :
 			Mathf.Lerp(minThrowImpulse, maxThrowImpulse, charge));
 			
-		Vector3 forward = StrafingDirection;
-		RaycastHit v;
-		// The ray uses layer mask 1024, which tests layer 10 only. On a miss, v stays default, so
-		// v.point is zero and the direction below aims at the origin.
-		if (!Physics.Raycast(sim.position, forward, out v, 100.0f, 1024))
+		RaycastHit hit;
+		// The ray tests the disc geometry layer only. On a miss, hit stays default, so
+		// hit.point is zero and the direction below aims at the origin.
+		if (!Physics.Raycast(sim.position, StrafingDirection, out hit, 100.0f, DDConstants.DiscGeometryLayer))
 		{
 			Debug.LogWarning("Disc RayCast Failed: " +
 				"You probably crossed the streams. Every particle in the " +
@@ -346,12 +345,12 @@ public class Gladiator : MonoBehaviour
 			);
 		}
 		
-		Vector3 hit = (v.point - sim.position);
+		Vector3 toHit = (hit.point - sim.position);
 		// The vertical component is replaced so the simulated disc aims at the disc's target
 		// height instead of the hit point's height.
-		hit.y = mDisc.TargetHeight - sim.position.y;
+		toHit.y = mDisc.TargetHeight - sim.position.y;
 		
-		sim.direction = hit.normalized;
+		sim.direction = toHit.normalized;
 	}
 	
 	public bool Jump()
@@ -560,8 +559,8 @@ public class Gladiator : MonoBehaviour
 		mPrevPosition = mNextPosition = mBody.position;
 		
 		mForward = Geom.NormXZ(mRoot.forward);
-		// Side is derived from facing. +z forward is side 0 and anything else is side 1.
-		side = (DDGame.Side)(mForward.z > 0 ? 0 : 1);
+		// Side is derived from facing. +z forward is the Forward side and anything else is Reverse.
+		side = mForward.z > 0 ? DDGame.Side.Forward : DDGame.Side.Reverse;
 		
 		mForwardDegreesXZ = Mathf.Atan2(mForward.z, mForward.x) * Mathf.Rad2Deg;
 		

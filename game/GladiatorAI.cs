@@ -206,13 +206,13 @@ public class GladiatorAI : MonoBehaviour
 		if (!mIsPaused) { mSignalTime += dt; }
 
 		//run to the ergonomic biodynamically optimal position
-		Vector3 targetToHere = ComputeTargetPosition() - mGladiator.Position;
+		Vector3 toTarget = ComputeTargetPosition() - mGladiator.Position;
 		// Inside the reticle radius the AI stops, which keeps it from jittering around an exact
 		// point.
-		if (targetToHere.sqrMagnitude < movement.AbstractReticleRadiusSqr) {
+		if (toTarget.sqrMagnitude < movement.AbstractReticleRadiusSqr) {
 			mGladiator.StopRunning();
 		} else {
-			mGladiator.RunInDirection(targetToHere);
+			mGladiator.RunInDirection(toTarget);
 		}
 
 		//jump often if you have the disc!

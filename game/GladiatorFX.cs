@@ -196,13 +196,13 @@ public class GladiatorFX : MonoBehaviour {
 			// The angle from facing to velocity, wrapped to 0 to 360, picks two neighbouring
 			// clips. For example, 45 degrees splits the run weight evenly between forward and
 			// left.
-			var angdelta = Mathf.Atan2(
+			var facingAngle = Mathf.Atan2(
 				gladiator.StrafingDirection.z, gladiator.StrafingDirection.x) * Mathf.Rad2Deg;
-			var angentry = Mathf.Atan2(v.z, v.x) * Mathf.Rad2Deg;
-			var angle = Mathf.DeltaAngle(angdelta, angentry);
+			var velocityAngle = Mathf.Atan2(v.z, v.x) * Mathf.Rad2Deg;
+			var angle = Mathf.DeltaAngle(facingAngle, velocityAngle);
 			if (angle < 0) angle += 360;
 			
-			var lbw = 0.0f;
+			var leanBackWeight = 0.0f;
 			var angslop = 10.0f;
 			
 			// The 10 degree slop widens the forward sectors so the forward and back boundaries do
@@ -229,7 +229,7 @@ public class GladiatorFX : MonoBehaviour {
 					0, blendRate);
 
 				// lean back
-				lbw = w;
+				leanBackWeight = w;
 			} else if (angle < 270 - angslop) {
 				var w = (angle - 180)/90;
 				f.weight = Mathf.Lerp(f.weight,
@@ -240,7 +240,7 @@ public class GladiatorFX : MonoBehaviour {
 					0, blendRate);
 				l.weight = Mathf.Lerp(l.weight,
 					runWeight*w, blendRate);;
-				lbw = 1.0f-w;
+				leanBackWeight = 1.0f-w;
 			} else {
 				var w = (angle - 270)/90;
 				f.weight  = Mathf.Lerp(f.weight,
@@ -261,9 +261,9 @@ public class GladiatorFX : MonoBehaviour {
 			// correct movement animation speed for strafing/normal
 			var strafingSpeedPercent = 0.1f;
 			var strafingSlopeSharpness = 0.01f;
-			// This is a steep sigmoid in lean-back. With lbw 0 it is about +1, at lbw 0.1 it is 0,
-			// and at lbw 0.2 or more it is about -1, so backpedal plays the run cycle in reverse.
-			var strafingWeight = 1-2/(1+Mathf.Exp((strafingSpeedPercent - lbw)/strafingSlopeSharpness));
+			// This is a steep sigmoid in lean-back. With leanBackWeight 0 it is about +1, at 0.1 it
+			// is 0, and at 0.2 or more it is about -1, so backpedal plays the run cycle in reverse.
+			var strafingWeight = 1-2/(1+Mathf.Exp((strafingSpeedPercent - leanBackWeight)/strafingSlopeSharpness));
 			
 			adv = strafingWeight * Time.deltaTime;					
 		} else {

@@ -117,8 +117,8 @@ public class LocalGladiatorInput : MonoBehaviour
 				Vector3 p = mGladiator.Position;
 				p.y = 0; // floor :: cheap method
 
-				Vector3 g = mouse - p;
-				g.y = 0; // floor :: cheap method
+				Vector3 toMouse = mouse - p;
+				toMouse.y = 0; // floor :: cheap method
 				
 				Vector3 screenP = Camera.main.WorldToScreenPoint(p);
 				Vector3 diff = screenP - Input.mousePosition;
@@ -142,7 +142,7 @@ public class LocalGladiatorInput : MonoBehaviour
 						mWasDragging = true;
 					}
 
-					mGladiator.ChargeInDirection(PreciseDegreesForDirection(g));
+					mGladiator.ChargeInDirection(PreciseDegreesForDirection(toMouse));
 					mGladiator.StopRunning();
 
 					EnableRotorReticle(true);
@@ -187,11 +187,11 @@ public class LocalGladiatorInput : MonoBehaviour
 							EnableRotorReticle(stopped);
 						} else { //not at target
 							mGladiator.ChargeInDirection(
-								g.normalized
+								toMouse.normalized
 							);
 
 							EnableRotorReticle(false);
-							mGladiator.RunInDirection(g);
+							mGladiator.RunInDirection(toMouse);
 						}
 
 					} else { //disc direction based on disc region
@@ -201,7 +201,7 @@ public class LocalGladiatorInput : MonoBehaviour
 						if (mIsMouseInReticle) {
 							mGladiator.StopRunning();
 						} else {
-							mGladiator.RunInDirection(g);
+							mGladiator.RunInDirection(toMouse);
 						}
 					}
 				}
@@ -233,10 +233,10 @@ public class LocalGladiatorInput : MonoBehaviour
 		mRoot.position = p;
 	}
 
-	void EnableRotorReticle(bool flag)
+	void EnableRotorReticle(bool visible)
 	{
-		floorReticleRenderer.enabled = flag;
-		if (flag) {
+		floorReticleRenderer.enabled = visible;
+		if (visible) {
 			// Ease runs toward full alpha while the reticle is shown and snaps to 0 when it is
 			// hidden, so each reappearance fades in again.
 			mReticleAlpha = Ease.Towards(mReticleAlpha, 1, 0.99999f);

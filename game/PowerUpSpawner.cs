@@ -28,9 +28,9 @@ public class PowerUpSpawner : MonoBehaviour
 	/// </summary>
 	public void Spawn(int id, PowerUp.Type type, int area, float uValue, float vValue)
 	{	
-		Transform t = powerUpPrefabs[(int)type];
+		Transform prefab = powerUpPrefabs[(int)type];
 		
-		if (t == null)
+		if (prefab == null)
 		{
 			return;
 		}
@@ -42,7 +42,7 @@ public class PowerUpSpawner : MonoBehaviour
 		// Faces the power-up opposite the local gladiator's Forward.
 		PowerUp p = (PowerUp)Instantiate(powerUpContainerPrefab, floors[area].PositionAt(uValue, vValue), Quaternion.LookRotation(-MatchMgr.Inst.Local.gladiator.Forward));		
 		p.type = type;
-		p.posePrefab = t;
+		p.posePrefab = prefab;
 		p.powerUpInstanceId = id;
 		p.floor = area;
 	}
@@ -84,24 +84,24 @@ public class PowerUpSpawner : MonoBehaviour
 	
 	private Vector3 GetSpawnPosition(int region, float u, float v)
 	{
-		Vector3 t = floors[region].PositionAt(u,v);
+		Vector3 position = floors[region].PositionAt(u,v);
 		
 		// Within minSpawnDisplacement of either gladiator, u moves half way round and wraps into
 		// 0..1, e.g. 0.7 becomes 0.2. The moved point is not checked again.
-		if ((t - MatchMgr.Inst.forward.gladiator.Position).sqrMagnitude < minSpawnDisplacement * minSpawnDisplacement)
+		if ((position - MatchMgr.Inst.forward.gladiator.Position).sqrMagnitude < minSpawnDisplacement * minSpawnDisplacement)
 		{
 			u += .5f;
 			u = u > 1.0f? u - 1.0f : u;
 			return floors[region].PositionAt(u,v);
 		}
 		
-		if ((t - MatchMgr.Inst.reverse.gladiator.Position).sqrMagnitude < minSpawnDisplacement * minSpawnDisplacement)
+		if ((position - MatchMgr.Inst.reverse.gladiator.Position).sqrMagnitude < minSpawnDisplacement * minSpawnDisplacement)
 		{
 			u += .5f;
 			u = u > 1.0f? u - 1.0f : u;
 			return floors[region].PositionAt(u,v);
 		}
 		
-		return t;
+		return position;
 	}
 }
