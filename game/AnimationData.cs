@@ -110,7 +110,7 @@ public class AnimationData : ScriptableObject
 	/* Updates all the layers for time t*/
 	public Layer DoUpdate(float t)
 	{ 
-		Layer ubutton = null;
+		Layer hoveredLayer = null;
 		// GUI coordinates have y pointing down, so the mouse y is flipped to match.
 		Vector3 pos = Input.mousePosition;
 		
@@ -220,18 +220,18 @@ public class AnimationData : ScriptableObject
 				
 				if (layer.isUnderMouse)
 				{
-					ubutton = layer;
+					hoveredLayer = layer;
 				}
 			}
 		}
 		
-		return ubutton;
+		return hoveredLayer;
 	}
 	
 	/* Draws all the layers out using GUI.* */
 	public Layer DoGUI()
 	{
-		Layer retVal = null;
+		Layer clickedLayer = null;
 		bool inPremultiplied = false;
 		
 		foreach (Layer layer in layers)
@@ -267,7 +267,7 @@ public class AnimationData : ScriptableObject
 					// out of DoGUI.
 					if (GUI.Button(layer.imageBounds, layer.image, GUIStyle.none))
 					{
-						retVal = layer;
+						clickedLayer = layer;
 					}
 				}
 				else
@@ -311,7 +311,7 @@ public class AnimationData : ScriptableObject
 			GUI.matrix = Matrix4x4.identity;
 		}
 		
-		return retVal;
+		return clickedLayer;
 	}
 	#endregion
 
@@ -630,9 +630,9 @@ public class AnimationData : ScriptableObject
 		
 		public static bool Lerp(KeyFrame prev, KeyFrame next, float u, ref Matrix4x4 result, ref bool hasRotation, ref bool hasSkew)
 		{			
-			Vector3 amount = Vector3.Lerp(prev.mScale, next.mScale, u);
+			Vector3 scale = Vector3.Lerp(prev.mScale, next.mScale, u);
 			
-			if (amount.sqrMagnitude < 1.01f)
+			if (scale.sqrMagnitude < 1.01f)
 			{
 				return false;
 			}
@@ -648,13 +648,13 @@ public class AnimationData : ScriptableObject
 			{
 				result.SetTRS(position, 
 				              Quaternion.Lerp(prev.mRotation, next.mRotation, u), 
-				              amount);
+				              scale);
 			}
 			else
 			{
-		        result.SetColumn(0, new Vector4(amount.x, 0f, 0f));
-		        result.SetColumn(1, new Vector4(0f, amount.y, 0f, 0f));
-		        result.SetColumn(2, new Vector4(0f, 0f, amount.z));
+		        result.SetColumn(0, new Vector4(scale.x, 0f, 0f));
+		        result.SetColumn(1, new Vector4(0f, scale.y, 0f, 0f));
+		        result.SetColumn(2, new Vector4(0f, 0f, scale.z));
 		        result.SetColumn(3, new Vector4(position.x, position.y, position.z, 1f));
 			}
 			

@@ -124,15 +124,15 @@ public class AnimationFX : MonoBehaviour
 				return mIdToLayer[id];
 			}
 			
-			AnimationData.Layer l = data.FindLayer(id);
+			AnimationData.Layer layer = data.FindLayer(id);
 		
 			// if it's null for some reason - we don't cache it - e.g. data placeholders for school	
-			if (l != null)
+			if (layer != null)
 			{
-				mIdToLayer[id] = l;
+				mIdToLayer[id] = layer;
 			}
 			
-			return l;
+			return layer;
 		}
 	}
 

@@ -8,10 +8,10 @@ public class CutsceneDiscFX : MonoBehaviour
 
 	public virtual void SetColorFrom(GladiatorRig rig)
 	{
-		var materialComponent = GetComponentInChildren(typeof(Renderer)) as Renderer;
+		var discRenderer = GetComponentInChildren(typeof(Renderer)) as Renderer;
 		// Copy the material first, so the tint doesn't reach other renderers sharing it.
-		materialComponent.sharedMaterial = new Material(materialComponent.sharedMaterial);
-		materialComponent.sharedMaterial.SetColor("_GlowColor", rig.GlowColor);
+		discRenderer.sharedMaterial = new Material(discRenderer.sharedMaterial);
+		discRenderer.sharedMaterial.SetColor("_GlowColor", rig.GlowColor);
 	}
 	
 	public virtual void Main() {}

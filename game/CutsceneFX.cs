@@ -29,9 +29,9 @@ public class CutsceneFX : MonoBehaviour
 
 	public Animation transitionAnimation = null;
 
-	public float transitionDelta = (float)0;
+	public float transitionDelta = 0;
 
-	public float delayDelta = (float)0;
+	public float delayDelta = 0;
 
 	public float crossFadeTime;
 
@@ -70,14 +70,14 @@ public class CutsceneFX : MonoBehaviour
 	public virtual void Update()
 	{
 		DDGame game = DDGame.Inst;
-		DDGame fallback = game;
-		// Skipping is allowed without a game instance or in single player only.
-		if (RuntimeServices.ToBool((!(bool)game ? fallback : (object)DDGame.Inst.IsSinglePlayer)))
+		// Skipping is allowed in single player only; without a game instance the null reads as
+		// false.
+		if (RuntimeServices.ToBool((!game ? game : (object)DDGame.Inst.IsSinglePlayer)))
 		{
 			if (Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButtonDown(0))
 			{
 				MatchMgr.SaveCameraLocation();
-				if ((bool)DDGame.Inst)
+				if (DDGame.Inst)
 				{
 					Application.LoadLevel("DiscArena");
 				}
@@ -92,45 +92,45 @@ public class CutsceneFX : MonoBehaviour
 		backgroundStyle.normal.background = fadeTexture;
 		// Starts fully opaque so the first frame is black before the fighters appear.
 		ComputeFadeTexture(1);
-		if ((bool)flareRoot)
+		if (flareRoot)
 		{
 			StartCoroutine(DoFlares());
 		}
 		// The final-match banner shows when there is no game instance, or in single player against
 		// Rinzler.
-		if ((!(bool)DDGame.Inst || DDGame.Inst.IsSinglePlayer && DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler))
+		if ((!DDGame.Inst || DDGame.Inst.IsSinglePlayer && DDGame.Inst.RemoteActor == DDGame.Actor.Rinzler))
 		{
 			StartCoroutine(DoFinalMatchUI());
 		}
-		GameObject go = null;
-		GameObject rig = null;
-		if (!(bool)DDGame.Inst)
+		GameObject reverseRig = null;
+		GameObject forwardRig = null;
+		if (!DDGame.Inst)
 		{
-			rig = UnityEngine.Object.Instantiate(malePrefabFallback, forwardRoot.position, forwardRoot.rotation) as GameObject;
-			rig.transform.parent = forwardRoot;
-			go = UnityEngine.Object.Instantiate(malePrefabFallback, reverseRoot.position, reverseRoot.rotation) as GameObject;
-			go.transform.parent = reverseRoot;
+			forwardRig = UnityEngine.Object.Instantiate(malePrefabFallback, forwardRoot.position, forwardRoot.rotation) as GameObject;
+			forwardRig.transform.parent = forwardRoot;
+			reverseRig = UnityEngine.Object.Instantiate(malePrefabFallback, reverseRoot.position, reverseRoot.rotation) as GameObject;
+			reverseRig.transform.parent = reverseRoot;
 		}
 		else
 		{
 			var forwardAssets = DDGame.Inst.AssetsFor(DDGame.Inst.forwardActor);
-			rig = (GameObject)UnityEngine.Object.Instantiate(forwardAssets.AssetAsGameObject, forwardRoot.position, forwardRoot.rotation);
-			rig.transform.parent = forwardRoot;
+			forwardRig = (GameObject)UnityEngine.Object.Instantiate(forwardAssets.AssetAsGameObject, forwardRoot.position, forwardRoot.rotation);
+			forwardRig.transform.parent = forwardRoot;
 			var reverseAssets = DDGame.Inst.AssetsFor(DDGame.Inst.reverseActor);
-			go = (GameObject)UnityEngine.Object.Instantiate(reverseAssets.AssetAsGameObject, reverseRoot.position, reverseRoot.rotation);
-			go.transform.parent = reverseRoot;
+			reverseRig = (GameObject)UnityEngine.Object.Instantiate(reverseAssets.AssetAsGameObject, reverseRoot.position, reverseRoot.rotation);
+			reverseRig.transform.parent = reverseRoot;
 		}
-		GladiatorFX fx = (GladiatorFX)rig.GetComponent(typeof(GladiatorFX));
+		GladiatorFX fx = (GladiatorFX)forwardRig.GetComponent(typeof(GladiatorFX));
 		fx.InitOpponentColor();
-		AttachDiscTo(go);
-		AttachDiscTo(rig);
+		AttachDiscTo(reverseRig);
+		AttachDiscTo(forwardRig);
 		// Waits one frame after spawning before starting the idle clips on both rigs.
 		yield return null;
-		go.animation.Play(CutsceneFX.idleId);
-		rig.animation.Play(CutsceneFX.idleId);
+		reverseRig.animation.Play(CutsceneFX.idleId);
+		forwardRig.animation.Play(CutsceneFX.idleId);
 		if (doFadeIn)
 		{
-			float duration = (float)0;
+			float duration = 0;
 			while (duration < fadeInTime)
 			{
 				yield return null;
@@ -150,13 +150,12 @@ public class CutsceneFX : MonoBehaviour
 		if (doFlourish)
 		{
 			UnityEngine.Object.Instantiate(title);
-			rig.animation.CrossFade(CutsceneFX.flourishId);
+			forwardRig.animation.CrossFade(CutsceneFX.flourishId);
 			Transform cam = Camera.main.transform;
 			// Detaches the camera so easing it in world space is not disturbed by a moving parent.
 			cam.parent = null;
-			GladiatorRig actualRig = (GladiatorRig)rig.GetComponent(typeof(GladiatorRig));
-			AnimationState state = rig.animation[CutsceneFX.flourishId];
-			float t = state.length;
+			GladiatorRig actualRig = (GladiatorRig)forwardRig.GetComponent(typeof(GladiatorRig));
+			float t = forwardRig.animation[CutsceneFX.flourishId].length;
 			while (t > 0)
 			{
 				yield return null;
@@ -167,12 +166,12 @@ public class CutsceneFX : MonoBehaviour
 				{
 					hipJoint = actualRig.hipJoint;
 					hipPosition = hipJoint.position;
-					rig.animation.CrossFade(CutsceneFX.idleId);
-					rig.animation[CutsceneFX.idleId].speed = (float)0;
+					forwardRig.animation.CrossFade(CutsceneFX.idleId);
+					forwardRig.animation[CutsceneFX.idleId].speed = 0;
 				}
 				// An easing factor of 0.9 is applied every frame, so the camera closes in on a
 				// point 5 units in z and 0.2 below the hip.
-				cam.position = Ease.Towards(cam.position, actualRig.hipJoint.position + new Vector3((float)0, -0.2f, (float)5), 0.9f);
+				cam.position = Ease.Towards(cam.position, actualRig.hipJoint.position + new Vector3(0, -0.2f, 5), 0.9f);
 				cam.rotation = Ease.Towards(cam.rotation, Quaternion.LookRotation(actualRig.upperTorsoJoint.position - cam.position), 0.9f);
 			}
 			// Records the hip after the flourish so the arena places the opponent where the
@@ -181,14 +180,13 @@ public class CutsceneFX : MonoBehaviour
 			for (t = delayDelta; t > 0; t -= Time.deltaTime)
 			{
 				yield return null;
-				float newZ = Camera.main.transform.localPosition.z - 0.1f * Time.deltaTime;
 				Vector3 localPosition = Camera.main.transform.localPosition;
-				localPosition.z = newZ;
+				localPosition.z -= 0.1f * Time.deltaTime;
 				Camera.main.transform.localPosition = localPosition;
 			}
 		}
 		MatchMgr.SaveCameraLocation();
-		if ((bool)DDGame.Inst)
+		if (DDGame.Inst)
 		{
 			Application.LoadLevel("DiscArena");
 		}
@@ -204,22 +202,18 @@ public class CutsceneFX : MonoBehaviour
 	/// </summary>
 	public virtual void LateUpdate()
 	{
-		if ((bool)hipJoint)
+		if (hipJoint)
 		{
-			float x = hipPosition.x;
 			Vector3 position = hipJoint.position;
-			position.x = x;
-			hipJoint.position = position;
-			float z = hipPosition.z;
-			position = hipJoint.position;
-			position.z = z;
+			position.x = hipPosition.x;
+			position.z = hipPosition.z;
 			hipJoint.position = position;
 		}
 	}
 
-	public virtual void AttachDiscTo(GameObject @object)
+	public virtual void AttachDiscTo(GameObject rigObject)
 	{
-		GladiatorRig rig = (GladiatorRig)@object.GetComponent(typeof(GladiatorRig));
+		GladiatorRig rig = (GladiatorRig)rigObject.GetComponent(typeof(GladiatorRig));
 		CutsceneDiscFX disc = (CutsceneDiscFX)UnityEngine.Object.Instantiate(discPrefab, rig.discPortJoint.position, rig.discPortJoint.rotation);
 		disc.transform.parent = rig.discPortJoint;
 		disc.transform.localPosition = Vector3.zero;
@@ -236,39 +230,40 @@ public class CutsceneFX : MonoBehaviour
 	public virtual IEnumerator DoFlares()
 	{
 		Component[] flares = flareRoot.GetComponentsInChildren(typeof(LensFlare));
-		if (((Array)flares).Length == 0)
+		if (flares.Length == 0)
 		{
 			yield break;
 		}
 		LensFlare firstFlare = (LensFlare)flares[0];
 		LensFlare current = null;
 		float maxBrightness = firstFlare.brightness;
-		IEnumerator enumerator = ((Array)flares).GetEnumerator();
+		IEnumerator enumerator = flares.GetEnumerator();
 		// The for-step runs after each MoveNext succeeds, so every flare gets brightness zero
 		// before the fade-in wait; the first flare's brightness is read before this and becomes
 		// the peak.
-		for (; enumerator.MoveNext(); current.brightness = (float)0)
+		for (; enumerator.MoveNext(); current.brightness = 0)
 		{
 			current = (LensFlare)enumerator.Current;
 		}
 		yield return new WaitForSeconds(flareStartTimeIn);
-		float dt = flareEndTimeIn - flareStartTimeIn;
-		// Ramp factor: with the defaults 3 and 5, dt is 2 and norm 0.5, so one second in the
-		// brightness is half the peak. Equal start and end times make dt zero and skip the loop.
-		float norm = 1f / dt;
-		float t = (float)0;
-		while (t < dt)
+		float rampDuration = flareEndTimeIn - flareStartTimeIn;
+		// Ramp factor: with the defaults 3 and 5, rampDuration is 2 and rampRate 0.5, so one second
+		// in the brightness is half the peak. Equal start and end times make rampDuration zero and
+		// skip the loop.
+		float rampRate = 1f / rampDuration;
+		float t = 0;
+		while (t < rampDuration)
 		{
-			IEnumerator enumerator1 = ((Array)flares).GetEnumerator();
-			for (; enumerator1.MoveNext(); current.brightness = maxBrightness * norm * t)
+			IEnumerator enumerator1 = flares.GetEnumerator();
+			for (; enumerator1.MoveNext(); current.brightness = maxBrightness * rampRate * t)
 			{
 				current = (LensFlare)enumerator1.Current;
 			}
 			yield return null;
 			t += Time.deltaTime;
 		}
-		// The ramp loop stops short of dt, so brightness is pinned to the exact peak here.
-		IEnumerator enumerator2 = ((Array)flares).GetEnumerator();
+		// The ramp loop stops short of rampDuration, so brightness is pinned to the exact peak here.
+		IEnumerator enumerator2 = flares.GetEnumerator();
 		for (; enumerator2.MoveNext(); current.brightness = maxBrightness)
 		{
 			current = (LensFlare)enumerator2.Current;
@@ -276,13 +271,13 @@ public class CutsceneFX : MonoBehaviour
 		// Hold at full brightness; with the defaults this waits 8 - 5 = 3 seconds before fading
 		// out.
 		yield return new WaitForSeconds(flareStartTimeOut - flareEndTimeIn);
-		dt = flareEndTimeOut - flareStartTimeOut;
-		norm = 1f / dt;
-		t = (float)0;
-		while (t < dt)
+		rampDuration = flareEndTimeOut - flareStartTimeOut;
+		rampRate = 1f / rampDuration;
+		t = 0;
+		while (t < rampDuration)
 		{
-			IEnumerator enumerator3 = ((Array)flares).GetEnumerator();
-			for (; enumerator3.MoveNext(); current.brightness = maxBrightness * (1f - norm * t))
+			IEnumerator enumerator3 = flares.GetEnumerator();
+			for (; enumerator3.MoveNext(); current.brightness = maxBrightness * (1f - rampRate * t))
 			{
 				current = (LensFlare)enumerator3.Current;
 			}
@@ -291,8 +286,8 @@ public class CutsceneFX : MonoBehaviour
 		}
 
 		// Ends every flare at exactly zero, whatever fraction the last frame reached.
-		IEnumerator enumerator4 = ((Array)flares).GetEnumerator();
-		for (; enumerator4.MoveNext(); current.brightness = (float)0)
+		IEnumerator enumerator4 = flares.GetEnumerator();
+		for (; enumerator4.MoveNext(); current.brightness = 0)
 		{
 			current = (LensFlare)enumerator4.Current;
 		}
@@ -306,7 +301,7 @@ public class CutsceneFX : MonoBehaviour
 		{
 			GUI.depth = 1000;
 			// The label extends 10 pixels past each screen edge so no border is left uncovered.
-			GUI.Label(new Rect((float)-10, (float)-10, (float)(Screen.width + 20), (float)(Screen.height + 20)), fadeTexture, backgroundStyle);
+			GUI.Label(new Rect(-10, -10, Screen.width + 20, Screen.height + 20), fadeTexture, backgroundStyle);
 		}
 	}
 
@@ -317,7 +312,7 @@ public class CutsceneFX : MonoBehaviour
 	private void ComputeFadeTexture(float u)
 	{
 		fadeAlpha = Mathf.Clamp01(u);
-		fadeTexture.SetPixel(0, 0, new Color((float)0, (float)0, (float)0, fadeAlpha));
+		fadeTexture.SetPixel(0, 0, new Color(0, 0, 0, fadeAlpha));
 		fadeTexture.Apply();
 	}
 

@@ -27,11 +27,8 @@ public class DecorateGladiators : MonoBehaviour
         yield return null;
 
         // instantiate all the rigs
-        GladiatorDecorations gd = null;
-        foreach (GladiatorDecorations gd2 in decorations)
+        foreach (GladiatorDecorations gd in decorations)
         {
-            gd = gd2;
-
             GladiatorRig rig = (GladiatorRig) Instantiate(gd.rigPrefab, gd.root.position, gd.root.rotation);
             rig.transform.parent = gd.root;
         }
@@ -39,10 +36,8 @@ public class DecorateGladiators : MonoBehaviour
         yield return null;
 
         // instantiate all the attachments
-        foreach (GladiatorDecorations gd2 in decorations)
+        foreach (GladiatorDecorations gd in decorations)
         {
-            gd = gd2;
-
             foreach (GameObject prefab in gd.attachmentPrefabs)
             {
                 GameObject inst = (GameObject) Instantiate(prefab, gd.root.position, gd.root.rotation);

@@ -22,14 +22,14 @@ public class IntroFlourishFX : MonoBehaviour {
 		var playDolly = MatchMgr.Inst.Local.playDolly;
 		
 		// zoom
-		var countdownTimer = 1.2f;
+		var zoomTimer = 1.2f;
 		// The zoom runs for about 1.2 s, easing toward the dolly each frame before the countdown
 		// appears.
-		while (countdownTimer > 0) {
+		while (zoomTimer > 0) {
 			cam.position = Ease.Towards(cam.position, playDolly.position, panEasing);
 			cam.rotation = Ease.Towards(cam.rotation, playDolly.rotation, panEasing);
 			yield return null;
-			countdownTimer -= Time.deltaTime;			
+			zoomTimer -= Time.deltaTime;			
 		}
 		
 		// countdown

@@ -84,11 +84,11 @@ public class OutroFX : MonoBehaviour
 		if(CustomizationMgr.Inst.IsFemale) go.animation.Play("celebrationFemale");
 		else go.animation.Play("celebration");
 		
-		float duration = 0f;
-		while(duration < this.fadeInTime) {
+		float elapsed = 0f;
+		while(elapsed < this.fadeInTime) {
 			yield return null;
-			duration += Time.deltaTime;
-			ComputeFadeTexture(1 - duration / this.fadeInTime);
+			elapsed += Time.deltaTime;
+			ComputeFadeTexture(1 - elapsed / this.fadeInTime);
 		}
 		
 		// Turns the overlay off completely after the fade-in.
@@ -100,31 +100,31 @@ public class OutroFX : MonoBehaviour
 		// Alpha rises against a white colour first, then the colour darkens to black.
 		fadeCol = 1;
 
-		duration = 0f;
-		while(duration < this.fadeOutTime) {
+		elapsed = 0f;
+		while(elapsed < this.fadeOutTime) {
 			yield return null;
-			duration += Time.deltaTime;
-			ComputeFadeTexture(duration / this.fadeOutTime);
+			elapsed += Time.deltaTime;
+			ComputeFadeTexture(elapsed / this.fadeOutTime);
 		}
 		
-		duration = 0f;
-		while(duration < this.fadeOutTime) {
+		elapsed = 0f;
+		while(elapsed < this.fadeOutTime) {
 			yield return null;
-			duration += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			
-			fadeCol = 1 - (duration / this.fadeOutTime);
+			fadeCol = 1 - (elapsed / this.fadeOutTime);
 			ComputeFadeTexture(1f);
 		}
 		
 		if(DDGame.Inst) DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 	}
 	
-	public void AttachDiscTo(GameObject @object)
+	public void AttachDiscTo(GameObject rigObject)
 	{
-		GladiatorRig p1Rig = @object.GetComponent(typeof(GladiatorRig)) as GladiatorRig;
-		CutsceneDiscFX disc = Object.Instantiate(this.discPrefab, p1Rig.discPortJoint.position, p1Rig.discPortJoint.rotation) as CutsceneDiscFX;
-		disc.transform.parent = p1Rig.discPortJoint;
-		disc.SetColorFrom(p1Rig);
+		GladiatorRig rig = rigObject.GetComponent(typeof(GladiatorRig)) as GladiatorRig;
+		CutsceneDiscFX disc = Object.Instantiate(this.discPrefab, rig.discPortJoint.position, rig.discPortJoint.rotation) as CutsceneDiscFX;
+		disc.transform.parent = rig.discPortJoint;
+		disc.SetColorFrom(rig);
 	}
 	
 	public IEnumerator DoAnnouncement()
