@@ -87,13 +87,13 @@ public class ConfirmUI : MonoBehaviour
 		}
 	}
 
-	private void Answer(bool flag)
+	private void Answer(bool confirmed)
 	{
 		Close();
 
 		if (mCallback != null)
 		{
-			mCallback(flag);
+			mCallback(confirmed);
 			mCallback = null;
 		}
 	}

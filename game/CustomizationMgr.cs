@@ -94,10 +94,10 @@ public class CustomizationMgr : MonoBehaviour
 	/// </summary>
 	public Color RandomColor()
 	{
-		int color = Random.Range (0, palette.Length);
-		if (color == glowColor)
-			color = (color + 1) % palette.Length;
-		return palette[color];
+		int index = Random.Range (0, palette.Length);
+		if (index == glowColor)
+			index = (index + 1) % palette.Length;
+		return palette[index];
 	}
 	public int CurrentRenderMode
 	{
@@ -138,11 +138,11 @@ public class CustomizationMgr : MonoBehaviour
 	/// Returns true only when the state actually changed; callers use that to decide whether to
 	/// update too.
 	/// </summary>
-	public bool EnableBlackGuard(bool flag)
+	public bool EnableBlackGuard(bool enable)
 	{
-		if (isBlackGuard != flag)
+		if (isBlackGuard != enable)
 		{
-			isBlackGuard = flag;
+			isBlackGuard = enable;
 			if (isBlackGuard)
 				usingSecretColor = false;
 			SetMaterialColor (GlowColor);
@@ -150,24 +150,24 @@ public class CustomizationMgr : MonoBehaviour
 		}
 		return false;
 	}
-	public bool EnableSecretColor(bool flag)
+	public bool EnableSecretColor(bool enable)
 	{
 		// Turning the secret colour on first drops BlackGuard. The && means nothing changes when
-		// the flag is false.
-		bool ret = flag && EnableBlackGuard (false);
-		if (ret || usingSecretColor != flag)
+		// enable is false.
+		bool blackGuardDropped = enable && EnableBlackGuard (false);
+		if (blackGuardDropped || usingSecretColor != enable)
 		{
-			usingSecretColor = flag;
+			usingSecretColor = enable;
 			SetMaterialColor (GlowColor);
 			return true;
 		}
 		return false;
 	}
 	/// <summary>
-	/// The flag argument is never read; this can only switch homing on, and returns true only on
+	/// The enable argument is never read; this can only switch homing on, and returns true only on
 	/// the first call.
 	/// </summary>
-	public bool EnableHomingDisc(bool flag)
+	public bool EnableHomingDisc(bool enable)
 	{
 		if (!homingDisc)
 		{
@@ -191,9 +191,9 @@ public class CustomizationMgr : MonoBehaviour
 	/// </summary>
 	public bool SetGlowColor(int paletteIndex)
 	{
-		bool ret1 = EnableBlackGuard(false);
-		bool ret2 = EnableSecretColor(false);
-		if (ret1 || ret2 || glowColor != paletteIndex)
+		bool blackGuardDropped = EnableBlackGuard(false);
+		bool secretColorDropped = EnableSecretColor(false);
+		if (blackGuardDropped || secretColorDropped || glowColor != paletteIndex)
 		{
 			glowColor = paletteIndex;
 			usingSecretColor = false;
@@ -213,7 +213,7 @@ public class CustomizationMgr : MonoBehaviour
 	{
 		controls = mode;
 		// Reports Simple as 0 and Expert as 1 to the hosting service.
-		CyteraMgr.Inst.AlternateGameMode ((int)mode == 0 ? 0 : 1);
+		CyteraMgr.Inst.AlternateGameMode (mode == ControlMode.Simple ? 0 : 1);
 	}
 	public void QualitySettings(RenderMode mode)
 	{

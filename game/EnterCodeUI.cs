@@ -38,8 +38,7 @@ public class EnterCodeUI : MonoBehaviour
 			{ 
 				yield return null;
 			}
-			string clickId;
-			switch (clickId = anim.Click.id)
+			switch (anim.Click.id)
 			{
 				case "Btn_Submit":
 				{
@@ -141,10 +140,10 @@ public class EnterCodeUI : MonoBehaviour
 	/// <summary>
 	/// True shows the success text and false the invalid text; exactly one is visible afterwards.
 	/// </summary>
-	private void ShowResultText(bool flag)
+	private void ShowResultText(bool success)
 	{
-		anim["Txt_Invalid"].enabled = !flag;
-		anim["Txt_Success"].enabled = flag;
+		anim["Txt_Invalid"].enabled = !success;
+		anim["Txt_Success"].enabled = success;
 	}
 
 	private void PlaySFX(AudioClip clip)

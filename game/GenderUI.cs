@@ -74,7 +74,7 @@ public class GenderUI : MonoBehaviour
 		var index = click.Substring("Btn_Color".Length);
 		// Button names are one-based, as "Btn_Color1" selecting frameSteps[0]; a non-numeric
 		// suffix makes int.Parse throw.
-		int frameIndex = (int)int.Parse(index) - 1;
+		int frameIndex = int.Parse(index) - 1;
 		targetTime = frameSteps[frameIndex];
 		CustomizationMgr.Inst.SetGlowColor(frameIndex);
 		return menuFx.RefreshModel();
@@ -83,10 +83,10 @@ public class GenderUI : MonoBehaviour
 	private Coroutine GenderSelection()
 	{
 		string click = anim.Click.id;
-		var gStr = click.Substring("Btn_Gender".Length);
-		print("gender selection = " + gStr);
+		var genderName = click.Substring("Btn_Gender".Length);
+		print("gender selection = " + genderName);
 		// Any suffix other than "Male" is treated as Female.
-		if (gStr == "Male")
+		if (genderName == "Male")
 		{
 			if (CustomizationMgr.Inst.SetGender(CustomizationMgr.Gender.Male))
 			{

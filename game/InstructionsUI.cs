@@ -77,11 +77,10 @@ public class InstructionsUI
 	
 	private void TrackSelection()
 	{
-		int index1;
 		// Only the last character of the click id is parsed, so "Btn_Track3" gives 3 and
 		// frameSteps[2]. This works for single-digit suffixes only.
-		index1 = System.Convert.ToInt32(anim.Click.id.Substring(anim.Click.id.Length - 1));
-		targetTime = frameSteps[(index1 - 1)];
+		int trackNumber = System.Convert.ToInt32(anim.Click.id.Substring(anim.Click.id.Length - 1));
+		targetTime = frameSteps[(trackNumber - 1)];
 		
 	}
 }

@@ -104,7 +104,7 @@ public class MainMenuFX : MonoBehaviour
 			}
 			
 			AssetResource res = DDGame.Inst.AssetsFor(DDGame.Inst.RemoteActor);
-			Animation anim = Object.Instantiate((res.AssetAsGameObject as GameObject).animation, this.remoteRoot.position, this.remoteRoot.rotation) as Animation;
+			Animation anim = Object.Instantiate(res.AssetAsGameObject.animation, this.remoteRoot.position, this.remoteRoot.rotation) as Animation;
 			
 			// A fresh copy, because discRoot itself is reparented onto the player's rig in
 			// SetModel.
@@ -209,7 +209,7 @@ public class MainMenuFX : MonoBehaviour
 		cam.position = this.dollyIntro.position;
 		cam.rotation = this.dollyIntro.rotation;
 		
-		AnimationState animState = this.gladiatorPose["ButterflyDiscChargeAttack"] as AnimationState;
+		AnimationState animState = this.gladiatorPose["ButterflyDiscChargeAttack"];
 		this.gladiatorPose.Play(animState.name);
 		
 		// Stops waiting 0.95 s before the clip ends so the crossfade to idle overlaps the tail.
@@ -281,16 +281,16 @@ public class MainMenuFX : MonoBehaviour
 	
 	public IEnumerator DoLoadModel()
 	{
-		int id;
+		DDGame.Actor actor;
 		if(CustomizationMgr.Inst.isBlackGuard) {
-			id = (int) DDGame.Actor.BlackGuard;
+			actor = DDGame.Actor.BlackGuard;
 		} else if(CustomizationMgr.Inst.IsFemale) {
-			id = (int) DDGame.Actor.Female;
+			actor = DDGame.Actor.Female;
 		} else {
-			id = (int) DDGame.Actor.Male;
+			actor = DDGame.Actor.Male;
 		} 
 		
-		AssetResource resource = DDGame.Inst.AssetsFor((DDGame.Actor) id);
+		AssetResource resource = DDGame.Inst.AssetsFor(actor);
 		// Retain is called on every load, including a reload of the same model.
 		resource.Retain();
 		if(!resource.IsLoaded) {
@@ -312,12 +312,12 @@ public class MainMenuFX : MonoBehaviour
 	
 	public IEnumerator WaitThenIdle()
 	{	
-		float padding = 0.5f;
+		float crossfadeTime = 0.5f;
 		AnimationState s = this.gladiatorPose["CheckSelf"];
 		// Waits for the rest of CheckSelf minus the crossfade time, so idle is fully blended in as
 		// the clip ends; never negative.
-		yield return new WaitForSeconds(Mathf.Max(s.length - s.time - padding, 0));
-		this.gladiatorPose.CrossFade("IdleReady", padding);
+		yield return new WaitForSeconds(Mathf.Max(s.length - s.time - crossfadeTime, 0));
+		this.gladiatorPose.CrossFade("IdleReady", crossfadeTime);
 	}
 	
 	private void SetModel(GameObject prefab)

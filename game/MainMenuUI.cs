@@ -120,7 +120,7 @@ public class MainMenuUI
 		
 		while(menuFX.isPlayingIntro) yield return null;
 		
-		ChangeGui((string) DDGame.Inst.Attribs["MainMenuState"]);
+		ChangeGui(DDGame.Inst.Attribs["MainMenuState"]);
 		while(gui) {
 			yield return null;
 			var guiName = gui.name;
@@ -134,11 +134,10 @@ public class MainMenuUI
 				}
 				
 				string id = gui.Click.id;
-				var aux1 = id;
-				if (aux1 == "Btn_Play"){
+				if (id == "Btn_Play"){
 					
 					ChangeGui("genderColor");
-				} else if (aux1 == "Btn_Fullscreen"){
+				} else if (id == "Btn_Fullscreen"){
 					if (Screen.fullScreen)
 					{
 						Screen.fullScreen = false;
@@ -148,14 +147,14 @@ public class MainMenuUI
 						// Entering fullscreen always sets 1024x768.
 						Screen.SetResolution(1024, 768, true);
 					}
-				}else if (aux1 == "Btn_EnterCode")
+				}else if (id == "Btn_EnterCode")
 				{
 					// Blocks until the dialog destroys itself.
 					AnimationFX modalDialog = (AnimationFX)Instantiate(enterCodeGuiPrefab);
 					while(modalDialog) yield return null;
 					modalDialog = null;
 				}
-                else if (aux1 == "Btn_Quality")
+                else if (id == "Btn_Quality")
                 {
                     AnimationFX qualityDialog = (AnimationFX)Instantiate(qualitySettingsPrefab);
                     while (qualityDialog) yield return null;
@@ -166,12 +165,11 @@ public class MainMenuUI
 			else if (guiName == "genderColor"){
                     while (BufferingUI.IsOpen || !gui.HasClick) yield return null;
 				string id = gui.Click.id;
-				var aux2 = id;
-				if (aux2 == "Btn_BackArrow"){
+				if (id == "Btn_BackArrow"){
 					
 						ChangeGui("title");
 					
-				} else if(aux2 == "Btn_Go"){
+				} else if(id == "Btn_Go"){
 					DDGame.Inst.Save();
 					ChangeGui("controls");
 				} 
@@ -179,15 +177,14 @@ public class MainMenuUI
 			{
 				while(!gui.HasClick) yield return null;
 				string id = gui.Click.id;
-				var aux3 = id;
-				if (aux3 == "Btn_BackArrow"){
+				if (id == "Btn_BackArrow"){
 					ChangeGui("genderColor");
-				}else if(aux3 == "Btn_MouseBG")
+				}else if(id == "Btn_MouseBG")
 				{
 					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Simple);
 					CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_HOW_TO_PLAY);
 					ChangeGui("instructions");
-				}else if(aux3 == "Btn_KeyboardBG"){
+				}else if(id == "Btn_KeyboardBG"){
 					CustomizationMgr.Inst.SetControls(CustomizationMgr.ControlMode.Expert);
 					CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_HOW_TO_PLAY);
 					ChangeGui("instructions");
@@ -196,22 +193,20 @@ public class MainMenuUI
 			{
 				while(!gui.HasClick) yield return null;
 				string id = gui.Click.id;
-				var aux4 = id;
-				if (aux4 == "Btn_BackArrow")
+				if (id == "Btn_BackArrow")
 				{
 					ChangeGui("mode");
-				} else if (aux4 == "Btn_Go"){
+				} else if (id == "Btn_Go"){
 					
 				}
 			} else if (guiName == "instructions"){
 				while(!gui.HasClick) yield return null;
 				string id = gui.Click.id;
-				var aux5 = id;
-				if (aux5 == "Btn_BackArrow"){
+				if (id == "Btn_BackArrow"){
 					
 					ChangeGui("controls");
 					
-				} else if(aux5 == "Btn_Go"){
+				} else if(id == "Btn_Go"){
 					if(CyteraMgr.Inst.MultiPlayer){
                         ChangeGui("mode");
 					}else
@@ -221,12 +216,11 @@ public class MainMenuUI
 			} else if( guiName== "mode"){
                 while (!gui.HasClick) yield return null;
 				string clickId = gui.Click.id;
-				var aux6 = clickId;
-				if (aux6 == "Btn_BackArrow")
+				if (clickId == "Btn_BackArrow")
 				{ 
 					ChangeGui("instructions");
 				} 
-				else if (aux6 == "Btn_PlayNow")
+				else if (clickId == "Btn_PlayNow")
 				{
 					
 					// The menu is removed before waiting so nothing can be clicked while
@@ -241,7 +235,7 @@ public class MainMenuUI
 					
 					CyteraMgr.Inst.Track(CyteraMgr.Inst.MAIN_MENU_PLAY_NOW);
 					ChangeGui("otherUser");
-				}else if(aux6 == "Btn_Practice")
+				}else if(clickId == "Btn_Practice")
 				{
 					StartSinglePlayer();
 				}

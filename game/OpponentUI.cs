@@ -49,8 +49,7 @@ public class OpponentUI
 		// The array still needs four entries.
 		for(int i = 2; i < 5; i++)
 		{
-			AnimationData.Layer OpponedBtn = anim["Btn_Opponent" + i];
-			OpponedBtn.SetImage(opponentImages[i - 1]);
+			anim["Btn_Opponent" + i].SetImage(opponentImages[i - 1]);
 			anim["BtnTxt_Opponent" + i + "Locked"].enabled = false;
 		}
 		// These defaults match the starting opponentNumber of 1.

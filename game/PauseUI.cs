@@ -94,18 +94,18 @@ public class PauseUI : MonoBehaviour
 
 	#region Public Functions
 
-	public void OnConfirmMainMenu(bool flag)
+	public void OnConfirmMainMenu(bool confirmed)
 	{
-		if(flag)
+		if(confirmed)
 		{
 			CyteraMgr.Inst.Track(CyteraMgr.Inst.PUBLIC_GAME_EXIT_TO_MAIN_MENU);
 			DDGame.Inst.ReturnToMainMenu(DDGame.ReturnPoint.Mode);
 		}
 	}
 
-	public void OnConfirmRestartMatch(bool flag)
+	public void OnConfirmRestartMatch(bool confirmed)
 	{
-		if(flag)
+		if(confirmed)
 		{
 			CyteraMgr.Inst.Track(CyteraMgr.Inst.PUBLIC_GAME_PLAY_AGAIN);
 			DDGame.Inst.RestartMatch(); 

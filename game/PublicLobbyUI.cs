@@ -73,11 +73,11 @@ public class PublicLobbyUI : MonoBehaviour
 				anim["ContenderPreloaderHighlight"].enabled = true;
 			}
 
-			float step = loadingBarMaxTime - loadingBarMinTime;
+			float cycleLength = loadingBarMaxTime - loadingBarMinTime;
 
-			// Cycles the highlight between the min and max times; with 1.6 and 2.5 the step is
-			// 0.9, so its time runs 1.6 to 2.5 and wraps.
-			anim["ContenderPreloaderHighlight"].time = loadingBarMinTime + (Time.realtimeSinceStartup % step);
+			// Cycles the highlight between the min and max times; with 1.6 and 2.5 the cycle is
+			// 0.9 long, so its time runs 1.6 to 2.5 and wraps.
+			anim["ContenderPreloaderHighlight"].time = loadingBarMinTime + (Time.realtimeSinceStartup % cycleLength);
 		}
 
 		anim.speed = 1.0f;

@@ -34,8 +34,7 @@ public class QualitySettingsUI : MonoBehaviour
 		highlightLayer = anim.data.FindLayer("QualitySelect");
 		
 		// The render mode's value indexes frameSteps.
-		int currRenderMode = CustomizationMgr.Inst.CurrentRenderMode;
-		targetTime = frameSteps[currRenderMode];
+		targetTime = frameSteps[CustomizationMgr.Inst.CurrentRenderMode];
 	}
 
 	public void Update()
@@ -72,14 +71,14 @@ public class QualitySettingsUI : MonoBehaviour
 	private void RenderModeSelection()
 	{
 		// Drops the four-character "Btn_" prefix, leaving "Normal" or "HD".
-		string type = anim.Click.id.Substring(4);
+		string modeName = anim.Click.id.Substring(4);
 		
-		if(type == "Normal")
+		if(modeName == "Normal")
 		{
 			targetTime = frameSteps[0];
 			CustomizationMgr.Inst.QualitySettings(CustomizationMgr.RenderMode.Normal);
 		}
-		else if(type == "HD")
+		else if(modeName == "HD")
 		{
 			targetTime = frameSteps[1];
 			CustomizationMgr.Inst.QualitySettings(CustomizationMgr.RenderMode.HD);

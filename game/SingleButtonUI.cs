@@ -45,11 +45,11 @@ public class SingleButtonUI : MonoBehaviour
 	/// <summary>
 	/// A deactivated button is hidden and takes no clicks (e.g. while another dialog asks).
 	/// </summary>
-	public static void Deactivated(bool flag)
+	public static void Deactivated(bool deactivated)
 	{
 		if (cInst != null)
 		{
-			cInst.anim.hide = flag;
+			cInst.anim.hide = deactivated;
 		}
 	}
 
