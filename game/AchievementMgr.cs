@@ -27,8 +27,8 @@ public class AchievementMgr : MonoBehaviour
 
 	int mTotalDerez;
 
-	float mFastDerez;
-	float mFastDerezTimer;
+	float mMatchClock;
+	float mFastDerezDeadline;
 	float mGameStartTime;
 
 	Gladiator player;
@@ -64,14 +64,14 @@ public class AchievementMgr : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// The start time and mFastDerez are both set to Time.time when watching starts, and only
-	/// mFastDerez advances after that, so this is the seconds spent in the watched match.
+	/// The start time and mMatchClock are both set to Time.time when watching starts, and only
+	/// mMatchClock advances after that, so this is the seconds spent in the watched match.
 	/// </summary>
 	public float GameTime
 	{
 		get
 		{
-			return mFastDerez - mGameStartTime;
+			return mMatchClock - mGameStartTime;
 		}
 	}
 	/// <summary>
@@ -89,10 +89,10 @@ public class AchievementMgr : MonoBehaviour
 		opponent.ResetAchievementWatchers ();
 
 		mSuperStunner = false;
-		mFastDerez = mGameStartTime = Time.time;
+		mMatchClock = mGameStartTime = Time.time;
 		// Sets a 60 second window; CheckAchievements compares the running clock against it for the
 		// quick de-rez event.
-		mFastDerezTimer = mFastDerez + 60f;
+		mFastDerezDeadline = mMatchClock + 60f;
 	}
 	public void FromMask(int mask)
 	{
@@ -122,7 +122,7 @@ public class AchievementMgr : MonoBehaviour
 			if (!opponent.GotAnyPowerUps && player.PowerUpsCollected >= 5)
 				CyteraMgr.Inst.MetagameEvent ("PowerUpHog");
 
-			if (mFastDerez < mFastDerezTimer)
+			if (mMatchClock < mFastDerezDeadline)
 				CyteraMgr.Inst.MetagameEvent ("QuickDerez");
 
 			if (!player.GotAnyPowerUps)
@@ -251,7 +251,7 @@ public class AchievementMgr : MonoBehaviour
 		if (!mAchievementWatch)
 			return;
 
-		mFastDerez += Time.deltaTime;
+		mMatchClock += Time.deltaTime;
 
 		if (MatchMgr.Inst.Local.gladiator.Score > 5000000 && !mMegaScore)
 		{

@@ -162,10 +162,10 @@ public class DDGame : MonoBehaviour
 	}
 	public AssetResource SoundsAssetsFor(Actor a)
 	{
-		string actorFXKey = DDConstants.ResourceID.ActorSFX[(int)a];
-		if (actorFXKey.Length > 0)
+		string actorSFXKey = DDConstants.ResourceID.ActorSFX[(int)a];
+		if (actorSFXKey.Length > 0)
 		{
-			return ResourceMgr.Inst.Find<AssetResource> (actorFXKey);
+			return ResourceMgr.Inst.Find<AssetResource> (actorSFXKey);
 		}
 		return null;
 	}
@@ -174,8 +174,7 @@ public class DDGame : MonoBehaviour
 		// Random.Range with int bounds excludes the upper bound, so this picks indices 1..4 and
 		// skips both empty keys.
 		int randomIndex = Random.Range (1, DDConstants.ResourceID.ActorSFX.Length - 1);
-		string actorFXKey = DDConstants.ResourceID.ActorSFX[randomIndex];
-		return ResourceMgr.Inst.Find<AssetResource> (actorFXKey);
+		return ResourceMgr.Inst.Find<AssetResource> (DDConstants.ResourceID.ActorSFX[randomIndex]);
 	}
 	public Color OpponentColor
 	{
@@ -338,8 +337,7 @@ public class DDGame : MonoBehaviour
 
 	public void Save()
 	{
-		string saveData = ToJson;
-		CyteraMgr.Inst.StoreData (saveData);
+		CyteraMgr.Inst.StoreData (ToJson);
 	}
 
 	/// <summary>

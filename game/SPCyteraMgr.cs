@@ -131,12 +131,12 @@ public class SPCyteraMgr : CyteraMgr
 			yield return null;
 		
 		result.Reset();
-		mCyteraAPI.userService.getUsername(delegate(string data) {
+		mCyteraAPI.userService.getUsername(delegate(string username) {
 			result.complete = true;
 			// A null or empty name keeps the default "User".
-			if (!string.IsNullOrEmpty(data))
+			if (!string.IsNullOrEmpty(username))
 			{
-				mUserName = data;
+				mUserName = username;
 			}
 		});
 		// wait for result

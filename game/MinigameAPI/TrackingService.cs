@@ -18,7 +18,7 @@ namespace MinigameAPI {
 		//interfaces
 		public void track (global::MinigameAPIClasses.TrackEvent trackingEvent) {
 			object[] parms = new object[1];
-			parms[0] = (object)trackingEvent;
+			parms[0] = trackingEvent;
 			// This exact type list selects the matching track overload by reflection.
 			Type[] parm_types = new Type[1];
 			parm_types[0] = typeof(global::MinigameAPIClasses.TrackEvent);

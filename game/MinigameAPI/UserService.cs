@@ -18,7 +18,7 @@ namespace MinigameAPI {
 		//interfaces
 		public void getUsername (global::MinigameAPIClasses.usernameDelegate usernameCallback) {
 			object[] parms = new object[1];
-			parms[0] = (object)usernameCallback;
+			parms[0] = usernameCallback;
 			Type[] parm_types = new Type[1];
 			// The type must match the toolkit's parameter exactly, or no method is found and the
 			// call fails.
@@ -28,7 +28,7 @@ namespace MinigameAPI {
 
 		public void getUserId (global::MinigameAPIClasses.userIdDelegate userIdCallback) {
 			object[] parms = new object[1];
-			parms[0] = (object)userIdCallback;
+			parms[0] = userIdCallback;
 			Type[] parm_types = new Type[1];
 			parm_types[0] = typeof(global::MinigameAPIClasses.userIdDelegate);
 			this.__dllHelper.callMethod(this.__userServiceInstance, "MinigameAPI.UserService", "getUserId", parms, parm_types);
