@@ -15,7 +15,7 @@ public class ModeUI
 	AnimationData.Layer loginButton;
 	AnimationData.Layer playNowButton;
 	AnimationData.Layer playNowText;
-	AnimationData.Layer textOr;
+	AnimationData.Layer orLabel;
 	
 
 	/// <summary>
@@ -29,7 +29,7 @@ public class ModeUI
 		loginButton = anim["Btn_Login"];
 		loginText = anim["BtnTxt_Login"];
 		orText = anim["BtnTxt_Or"];
-		textOr = anim["Txt_Or"];
+		orLabel = anim["Txt_Or"];
 		signUpText = anim["BtnTxt_SignUp"];
 		inviteFriendsText = anim["BtnTxt_ToInviteYourFriends"];
 		privateRoomText = anim["BtnTxt_PrivateRoom"];
